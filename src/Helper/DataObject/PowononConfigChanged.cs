@@ -1,0 +1,38 @@
+using System;
+using System.Xml;
+
+
+namespace MelsaVex.Helper.DataObject
+{
+    [Serializable()]
+    public class PowononConfigChanged : XmlDataObject
+    {
+        public DateTime date;
+        public bool changed;
+        public long ID;
+        protected override void SerializeMembers(XmlDocument doc, XmlNode root)
+        {
+            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "changed", changed.ToString());
+            AddTextField(doc, root, "ID", ID.ToString());
+        }
+
+        protected override bool DeserializeMembers(XmlDocument doc, XmlNode root)
+        {
+            string tmpNodeText = "";
+            GetTextField(doc, root, "date", ref tmpNodeText);
+            if (tmpNodeText != "")
+                date = DateTime.Parse(tmpNodeText);
+
+            GetTextField(doc, root, "changed", ref tmpNodeText);
+            if (tmpNodeText != "")
+                changed = bool.Parse(tmpNodeText);
+
+            GetTextField(doc, root, "ID", ref tmpNodeText);
+            if (tmpNodeText != "")
+                ID = long.Parse(tmpNodeText);
+            return true;
+        }
+    }
+
+}

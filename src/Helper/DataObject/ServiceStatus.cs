@@ -1,0 +1,38 @@
+using System;
+using System.Xml;
+
+
+namespace MelsaVex.Helper.DataObject
+{
+    [Serializable()]
+    public class ServiceStatus : XmlDataObject
+    {
+        public DateTime date;
+        public bool stopped;
+        public long ID;
+        protected override void SerializeMembers(XmlDocument doc, XmlNode root)
+        {
+            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "stopped", stopped.ToString());
+            AddTextField(doc, root, "ID", ID.ToString());
+        }
+
+        protected override bool DeserializeMembers(XmlDocument doc, XmlNode root)
+        {
+            string tmpNodeText = "";
+            GetTextField(doc, root, "date", ref tmpNodeText);
+            if (tmpNodeText != "")
+                date = DateTime.Parse(tmpNodeText);
+
+            GetTextField(doc, root, "stopped", ref tmpNodeText);
+            if (tmpNodeText != "")
+                stopped = bool.Parse(tmpNodeText);
+
+            GetTextField(doc, root, "ID", ref tmpNodeText);
+            if (tmpNodeText != "")
+                ID = long.Parse(tmpNodeText);
+            return true;
+        }
+    }
+
+}

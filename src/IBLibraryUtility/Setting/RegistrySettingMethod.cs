@@ -1,0 +1,294 @@
+using Microsoft.Win32;
+using System;
+using System.Xml;
+using MelsaVex.Helper.Logger;
+
+namespace MelsaVex.Helper.Setting
+{
+    public class RegistrySettingMethod
+    {
+        private static object lockThis = new object();
+		
+        public static object GetValue(string catalog, string item, string key)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item);
+
+                    if (regkey == null)
+                    {
+                        regkey = Registry.LocalMachine.CreateSubKey(catalog + item);
+                        regkey.Close();
+                        return null;
+                    }
+
+                    object obj = new object();
+                    obj = regkey.GetValue(key);
+                    regkey.Close();
+                    return obj;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.GetValue", "{0}", ex.Message);
+                    return null;
+                }
+            }
+        }
+
+        public static bool SetValue(string catalog, string item, string key, object value)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
+
+                    if (regkey == null)
+                    {
+                        regkey = Registry.LocalMachine.CreateSubKey(catalog + item);
+                    }
+
+                    regkey.SetValue(key, value);
+                    regkey.Close();
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.SetValue", "{0}", ex.Message);
+                    return false;
+                }
+            }
+        }
+
+        public static bool DeleteValue(string catalog, string item, string key)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
+
+                    if (regkey == null)
+                    {
+                        return true;
+                    }
+
+                    regkey.DeleteValue(key, false);
+                    regkey.Close();
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.DeleteValue", "{0}", ex.Message);
+                    return false;
+                }
+            }
+        }
+
+        public static string[] EnumValues(string catalog, string item)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    string[] strValues = null;
+                    
+
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
+                    if (regkey != null)
+                    {
+                        strValues = regkey.GetValueNames();
+                        regkey.Close();
+                    }
+
+                    return strValues;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.EnumValues", "{0}", ex.Message);
+                    return null;
+                }
+            }
+        }
+
+        public static string[] EnumKeys(string catalog, string item)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    string[] strngs = null;
+
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
+                    if (regkey != null)
+                    {
+                        strngs = regkey.GetSubKeyNames();
+                        regkey.Close();
+                    }
+
+                    return strngs;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.EnumKeys", "{0}", ex.Message);
+                    return null;
+                }
+            }
+        }
+
+        public static bool ExportValue(string catalog, string key, ref XmlDocument doc, ref XmlElement node)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    if (String.IsNullOrEmpty(catalog) || (doc == null) || (node == null))
+                    {
+                        return false;
+                    }
+
+                    if (!String.IsNullOrEmpty(key))
+                    {
+                        XmlElement setting_node = doc.CreateElement("setting");
+                        XmlAttribute Attribute_name = doc.CreateAttribute("name");
+                        Attribute_name.Value = key;
+                        XmlAttribute Attribute_type = doc.CreateAttribute("keytype");
+                        XmlAttribute Attribute_value = doc.CreateAttribute("value");
+
+
+                        RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog);
+                        if (regkey == null)
+                        {
+                            return false;
+                        }
+
+                        object obj = new object();
+                        obj = regkey.GetValue(key);
+
+                        if (obj != null)
+                        {
+                            string type_name = obj.GetType().ToString();
+                            regkey.Close();
+
+                            Attribute_value.Value = String.IsNullOrEmpty(obj.ToString()) ? String.Empty : obj.ToString();
+                            Attribute_type.Value = type_name;
+                            setting_node.Attributes.Append(Attribute_type);
+                            setting_node.Attributes.Append(Attribute_name);
+                            setting_node.Attributes.Append(Attribute_value);
+                            node.AppendChild(setting_node);
+                            return true;
+                        }
+                        else
+                        {
+                            regkey.Close();
+                            return false;
+                        }
+                    }
+                    RegistryKey SubKey = Registry.LocalMachine.OpenSubKey(catalog);
+
+                    XmlAttribute cur_Attribute_name = doc.CreateAttribute("name");
+                    cur_Attribute_name.Value = GetLastField(catalog);
+
+                    XmlElement cur_setting_node = doc.CreateElement("settinggroup");
+                    cur_setting_node.Attributes.Append(cur_Attribute_name);
+                    node.AppendChild(cur_setting_node);
+
+                    if (SubKey == null)
+                    {
+                        return false;
+                    }
+
+                    GetSubKeys(SubKey, cur_setting_node, doc);
+
+                    SubKey.Close();
+
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.ExportValue", "{0}", ex.Message);
+                    return false;
+                }
+            }
+        }
+
+        public static bool ImportValue(string catalog, String xmlsettings)
+        {
+            lock (lockThis)
+            {
+                try
+                {
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.SetValue", "{0}", ex.Message);
+                    return false;
+                }
+            }
+        }
+
+        private static void GetSubKeys(RegistryKey SubKey, XmlElement node, XmlDocument doc)
+        {
+            foreach (String key in SubKey.GetValueNames())
+            {
+                XmlElement setting_node = doc.CreateElement("setting");
+                XmlAttribute Attribute_name = doc.CreateAttribute("name");
+                Attribute_name.Value = key;
+                XmlAttribute Attribute_type = doc.CreateAttribute("keytype");
+                XmlAttribute Attribute_value = doc.CreateAttribute("value");
+
+                object obj = new object();
+                obj = SubKey.GetValue(key);
+
+                if (obj != null)
+                {
+                    Attribute_value.Value = String.IsNullOrEmpty(obj.ToString()) ? String.Empty : obj.ToString();
+                    Attribute_type.Value = obj.GetType().ToString();
+                    setting_node.Attributes.Append(Attribute_type);
+                    setting_node.Attributes.Append(Attribute_name);
+                    setting_node.Attributes.Append(Attribute_value);
+                }
+                node.AppendChild(setting_node);
+            }//end foreach(value)
+
+            foreach (String key in SubKey.GetSubKeyNames())
+            {
+                if (key != String.Empty)
+                {
+                    XmlAttribute Attribute_name = doc.CreateAttribute("name");
+                    Attribute_name.Value = GetLastField(key);
+                    XmlElement setting_node = doc.CreateElement("settinggroup");
+                    setting_node.Attributes.Append(Attribute_name);
+                    node.AppendChild(setting_node);
+
+                    RegistryKey NewSubKey = SubKey.OpenSubKey(key, true);
+
+                    if (NewSubKey != null)
+                    {
+                        GetSubKeys(NewSubKey, setting_node, doc);
+                    }
+                }
+            }//end foreach(subkey)
+        }
+
+        private static String GetLastField(String input)
+        {
+            if (String.IsNullOrEmpty(input))
+            {
+                return String.Empty;
+            }
+            Int32 nIndexOfSlash = input.LastIndexOf('\\');
+            if (nIndexOfSlash >= 0)
+            {
+                return input.Substring(nIndexOfSlash + 1);
+            }
+            else
+            {
+                return input;
+            }
+        }
+    }
+}

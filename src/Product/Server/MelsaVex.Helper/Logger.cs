@@ -1,0 +1,11 @@
+namespace MelsaVex.Helper.Logger
+{
+    public enum SELSANIXLogLevel
+    {
+        LOGINFO,
+        LOGDEBUG,
+        LOGWARNING,
+        LOGERROR,
+        LOGFATAL
+    }
+}
