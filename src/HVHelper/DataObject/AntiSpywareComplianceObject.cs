@@ -78,7 +78,7 @@ namespace MelsaVex.Helper.DataObject
                else if (strValue == AntiSpywareStatus.AntiSpywareEnabled.ToString()) { Status = AntiSpywareStatus.AntiSpywareEnabled; }
                
                XmlDataObject[] outObject = null;
-               GetObjectArrayField(doc, root, "AntiSpywareList", out outObject);
+               GetObjectArrayField(doc, root, "AntiSpywareList", ref outObject);
                if (outObject != null)
                {
                     AntiSpywareList = new ArrayList();

@@ -70,7 +70,7 @@ namespace MelsaVex.Helper.DataObject
                else if (strValue == AntiVirusStatus.AntiVirusOutofDate.ToString()) { Status = AntiVirusStatus.AntiVirusOutofDate; }
 
                XmlDataObject[] outObject = null;
-               GetObjectArrayField(doc, root, "AntiViruseList", out outObject);
+               GetObjectArrayField(doc, root, "AntiViruseList", ref outObject);
                if (outObject != null)
                {
                     AntiViruseList = new ArrayList();

@@ -74,7 +74,7 @@ namespace MelsaVex.Helper.DataObject
                XmlDataObject[] outObject = null;
                FirewallList = new ArrayList();
 
-               GetObjectArrayField(doc, root, "FirewallList", out outObject);
+               GetObjectArrayField(doc, root, "FirewallList", ref outObject);
                if (outObject != null)
                {
                     foreach (XmlDataObject obj in outObject)

@@ -56,7 +56,7 @@ namespace MelsaVex.Helper.DataObject
           protected override bool DeserializeMembers(XmlDocument doc, XmlNode root)
           {
                XmlDataObject[] outObject = null;
-               GetObjectArrayField(doc, root, "HDDetail", out outObject);
+               GetObjectArrayField(doc, root, "HDDetail", ref outObject);
                if (outObject != null)
                {
                     HDDetail = new ArrayList();

@@ -296,7 +296,7 @@ namespace MelsaVex.Helper.DataObject
                try
                {
                     XmlDataObject[] outObject = null;
-                    GetObjectArrayField(doc, root, "powerComplianceSummary", out outObject);
+                    GetObjectArrayField(doc, root, "powerComplianceSummary", ref outObject);
                     if (outObject != null)
                     {
                          powerComplianceSummary = new PowerCompliancePerDay[outObject.GetLength(0)];
@@ -316,7 +316,7 @@ namespace MelsaVex.Helper.DataObject
                try
                {
                     XmlDataObject[] outObject = null;
-                    GetObjectArrayField(doc, root, "powerMoniterServiceStatus", out outObject);
+                    GetObjectArrayField(doc, root, "powerMoniterServiceStatus", ref outObject);
                     if (outObject != null)
                     {
                          powerMoniterServiceStatus = new PowerMoniterServiceStatus[outObject.GetLength(0)];
@@ -336,7 +336,7 @@ namespace MelsaVex.Helper.DataObject
                try
                {
                     XmlDataObject[] outObject = null;
-                    GetObjectArrayField(doc, root, "serviceStatus", out outObject);
+                    GetObjectArrayField(doc, root, "serviceStatus", ref outObject);
                     if (outObject != null)
                     {
                          serviceStatus = new ServiceStatus[outObject.GetLength(0)];
@@ -356,7 +356,7 @@ namespace MelsaVex.Helper.DataObject
                try
                {
                     XmlDataObject[] outObject = null;
-                    GetObjectArrayField(doc, root, "powerConfigChanges", out outObject);
+                    GetObjectArrayField(doc, root, "powerConfigChanges", ref outObject);
                     if (outObject != null)
                     {
                          powerConfigChanges = new PowononConfigChanged[outObject.GetLength(0)];
@@ -376,7 +376,7 @@ namespace MelsaVex.Helper.DataObject
                try
                {
                     XmlDataObject[] outObject = null;
-                    GetObjectArrayField(doc, root, "m_powerOnStatus", out outObject);
+                    GetObjectArrayField(doc, root, "m_powerOnStatus", ref outObject);
                     if (outObject != null)
                     {
                          m_powerOnStatus = new PowerOnStatus[outObject.GetLength(0)];
@@ -396,7 +396,7 @@ namespace MelsaVex.Helper.DataObject
                try
                {
                     XmlDataObject outObject = null;
-                    GetObjectField(doc, root, "powerUsageConfig", out outObject);
+                    GetObjectField(doc, root, "powerUsageConfig", ref outObject);
                     if (outObject != null)
                     {
                          powerUsageConfig = outObject as PowerUsageConfigDataObject;

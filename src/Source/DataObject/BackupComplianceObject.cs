@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using MelsaVex.Helper.Logger;
-using MelsaVex.Helper.Common;
 
 namespace MelsaVex.Helper.DataObject
 {

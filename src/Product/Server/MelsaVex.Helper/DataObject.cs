@@ -53,6 +53,11 @@ namespace MelsaVex.Helper.DataObject
         TimezoneChanged,        
         AC2DC,                  
         DC2AC,                  
+        None,
+        PolicyAssigned,
+        PolicyRemoved,
+        PolicyChangedAndEnabled,
+        PolicyChangedAndDisabled,
         Unknown = 255           
     }
 

@@ -6,6 +6,8 @@ namespace MelsaVex.Helper.Logger
         LOGDEBUG,
         LOGWARNING,
         LOGERROR,
-        LOGFATAL
+        LOGFATAL,
+        Error = LOGERROR,
+        ERROR = LOGERROR
     }
 }

@@ -7,6 +7,16 @@ using MelsaVex.Helper.Compression;
 
 namespace MelsaVex.Helper.DataObject
 {
+    public class ComplianceType
+    {
+        public static int AmtGeneralInfo = 3;
+        public static int AntiSpyware = 4;
+        public static int AntiVirus = 5;
+        public static int Firewall = 6;
+        public static int HdUtilization = 7;
+        public static int PowerOn = 8;
+    }
+
     public abstract class ComplianceBaseObject : XmlDataObject
     {
         private static SELSANIXLogger logger = SELSANIXLogger.GetLogger();
@@ -44,7 +54,7 @@ namespace MelsaVex.Helper.DataObject
 
         public static ComplianceBaseObject Deserialize(string typeName, string data)
         {
-            return Deserialize(Type.GetType(typeName), data);
+            return Deserialize(System.Type.GetType(typeName), data);
         }
 
         public static ComplianceBaseObject Deserialize(Type type, string data)

@@ -6,6 +6,14 @@ using MelsaVex.Helper.Compression;
 
 namespace MelsaVex.Helper.DataObject
 {
+    public class DataObjectType
+    {
+        public static int HVPowerOnTimesLog = 5;
+        public static int HVPowerStatusLog = 7;
+        public static int GeneralHashtable = 8;
+        public static int AmtGeneralInfo = 9;
+    }
+
     public abstract class BaseDataObject : XmlDataObject
     {
         private static SELSANIXLogger logger = SELSANIXLogger.GetLogger();
@@ -43,7 +51,7 @@ namespace MelsaVex.Helper.DataObject
 
         public static BaseDataObject Deserialize(string typeName, string data)
         {
-            return Deserialize(Type.GetType(typeName), data);
+            return Deserialize(System.Type.GetType(typeName), data);
         }
 
         public static BaseDataObject Deserialize(Type type, string data)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using MelsaVex.Helper.Logger;
 using MelsaVex.Helper.MessageHistory;
-using MelsaVex.Helper.Common;
 
 namespace MelsaVex.Helper.DataObject
 {

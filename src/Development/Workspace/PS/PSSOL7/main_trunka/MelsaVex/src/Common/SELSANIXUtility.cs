@@ -465,7 +465,7 @@ namespace MelsaVex.Helper.Utility
         {
             switch (eEventSeverity)
             {
-                case Constant.enumEventSeverity.Error:
+                case Constant.enumEventSeverity.Critical:
                     return ComplianceRuleLevel.Red;
                 case Constant.enumEventSeverity.Warning:
                     return ComplianceRuleLevel.Yellow;
