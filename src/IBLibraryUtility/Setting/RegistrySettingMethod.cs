@@ -220,12 +220,54 @@ namespace MelsaVex.Helper.Setting
             {
                 try
                 {
+                    XmlDocument doc = new XmlDocument();
+                    doc.XmlResolver = null;
+                    doc.LoadXml(xmlsettings);
+                    SetSubKeys(doc.DocumentElement, catalog, doc.DocumentElement.Name == "settinggroup");
                     return true;
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.SetValue", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.ImportValue", "{0}", ex.Message);
                     return false;
+                }
+            }
+        }
+
+        private static void SetSubKeys(XmlElement node, String keyPath, bool inGroup)
+        {
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                XmlElement setting_node = child as XmlElement;
+                if (setting_node == null)
+                {
+                    continue;
+                }
+
+                if (setting_node.Name == "setting")
+                {
+                    String name = setting_node.GetAttribute("name");
+                    String value = setting_node.GetAttribute("value");
+                    RegistryKey regkey = Registry.LocalMachine.CreateSubKey(keyPath);
+                    switch (setting_node.GetAttribute("keytype"))
+                    {
+                        case "System.Int32":
+                            regkey.SetValue(name, Int32.Parse(value), RegistryValueKind.DWord);
+                            break;
+                        case "System.Int64":
+                            regkey.SetValue(name, Int64.Parse(value), RegistryValueKind.QWord);
+                            break;
+                        default:
+                            regkey.SetValue(name, value, RegistryValueKind.String);
+                            break;
+                    }
+                    regkey.Close();
+                }
+                else if (setting_node.Name == "settinggroup")
+                {
+                    // the outermost group stands for the catalog itself
+                    String subKeyPath = inGroup ? keyPath.TrimEnd('\\') + "\\" + setting_node.GetAttribute("name") : keyPath;
+                    SetSubKeys(setting_node, subKeyPath, true);
                 }
             }
         }

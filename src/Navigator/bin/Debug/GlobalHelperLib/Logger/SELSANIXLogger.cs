@@ -17,7 +17,7 @@ namespace MelsaVex.Helper.Logger
 
         SELSANIXLogger()
         {
-            myRecorder = new ConsoleRecorder().SetNext(new DebugRecorder().SetNext(new FileRecorder("SELSANIXLog")));
+            myRecorder = new ConsoleRecorder().SetNext(new DebugRecorder().SetNext(new FileRecorder("SELSANIXLog").SetNext(new SystemEventRecorder())));
         }
 
         string GetDescription(SELSANIXLogLevel level) 

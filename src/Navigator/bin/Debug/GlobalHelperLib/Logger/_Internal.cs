@@ -62,6 +62,7 @@ namespace MelsaVex.Helper.Logger
         #region
         public override void WriteMessage(string message) 
         {
+            System.Diagnostics.Debug.WriteLine(message);
         }
         #endregion //Recorder_Implement
         public override int GetRecorderType()
@@ -81,13 +82,13 @@ namespace MelsaVex.Helper.Logger
             System.Reflection.Assembly assem = System.Reflection.Assembly.GetExecutingAssembly();
             string signedPath = assem.GetModule("SELSANIXHelper.dll").FullyQualifiedName;
 
-            int index = signedPath.LastIndexOf("\\");
+            int index = signedPath.LastIndexOf(Path.DirectorySeparatorChar);
             if (index != -1)
             {
                 signedPath = signedPath.Substring(0, index);
             }
 
-            recordFile = signedPath + "\\" + file;
+            recordFile = signedPath + Path.DirectorySeparatorChar + file;
             fileformat = file + "*.txt";
         }
 
@@ -118,7 +119,7 @@ namespace MelsaVex.Helper.Logger
                 System.Reflection.Assembly assem = System.Reflection.Assembly.GetExecutingAssembly();
                 string signedPath = assem.GetModule("SELSANIXHelper.dll").FullyQualifiedName;
 
-                int index = signedPath.LastIndexOf("\\");
+                int index = signedPath.LastIndexOf(Path.DirectorySeparatorChar);
                 if (index != -1)
                 {
                     signedPath = signedPath.Substring(0, index);
