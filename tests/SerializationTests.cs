@@ -1,5 +1,9 @@
+using System;
 using System.Collections;
+using MelsaVex.Helper.Backup;
+using MelsaVex.Helper.Constant;
 using MelsaVex.Helper.DataObject;
+using MelsaVex.Helper.MessageHistory;
 using Xunit;
 
 namespace SELSANIXHelper.Tests
@@ -35,6 +39,76 @@ namespace SELSANIXHelper.Tests
             Assert.DoesNotContain("<", text);
             SecurityAppMonitorConfigDataObject configBack = (SecurityAppMonitorConfigDataObject)BaseDataObject.Deserialize(text);
             Assert.True(config.IsEqual(configBack));
+        }
+
+        [Fact]
+        public void HashtableWithNestedValuesComesBackFromCompressedText()
+        {
+            GeneralHashtableDataObject table = new GeneralHashtableDataObject();
+            Hashtable inner = new Hashtable();
+            inner["Depth"] = "2";
+            table.data["Name"] = "value";
+            table.data["Inner"] = inner;
+            table.data["Process"] = new MonitoredProcessInfo("{3}", "app.exe", "App", true, false, true);
+
+            string text = BaseDataObject.Serialize(table);
+            Assert.DoesNotContain("<", text);
+            GeneralHashtableDataObject back = (GeneralHashtableDataObject)BaseDataObject.Deserialize(text);
+
+            Assert.Equal("value", back.data["Name"]);
+            Assert.Equal("2", ((Hashtable)back.data["Inner"])["Depth"]);
+            Assert.True(((MonitoredProcessInfo)table.data["Process"]).IsEqual((MonitoredProcessInfo)back.data["Process"]));
+        }
+
+        [Fact]
+        public void PlainTextNamesItsTypeAndKeepsTheObjectVersion()
+        {
+            AmtGeneralInfoDataObject info = new AmtGeneralInfoDataObject();
+            info.AmtVersion = "6.2";
+            info.SetVersion("2.1");
+            string text = BaseDataObject.Serialize(info);
+            Assert.StartsWith("<AmtGeneralInfoDataObject ObjectVersion=\"2.1\">", text);
+
+            AmtGeneralInfoDataObject back = (AmtGeneralInfoDataObject)BaseDataObject.Deserialize(text);
+            Assert.Equal("6.2", back.AmtVersion);
+            Assert.Equal("2.1", back.GetVersion());
+            Assert.Equal("1.0", BaseDataObject.Deserialize(typeof(AmtGeneralInfoDataObject), "<AmtGeneralInfoDataObject />").GetVersion());
+            Assert.Null(BaseDataObject.Deserialize("<NoSuchDataObject />"));
+        }
+
+        [Fact]
+        public void BackupInfoKeepsItsEventsAndTheirParameters()
+        {
+            SystemBackupInfo info = new SystemBackupInfo();
+            info.isSupported = true;
+            info.events.Add(Event("1", MsBackupInfoId.Success, enumEventSeverity.Information, "C:", "D:"));
+            info.events.Add(Event("2", MsBackupInfoId.Failed, enumEventSeverity.Critical));
+
+            SystemBackupInfo back = SystemBackupInfo.Deserialize(SystemBackupInfo.Serialize(info));
+
+            Assert.True(back.isSupported);
+            Assert.Equal(2, back.events.Count);
+            SELSANIXMessageInfo first = (SELSANIXMessageInfo)back.events[0];
+            SELSANIXMessageInfo second = (SELSANIXMessageInfo)back.events[1];
+            Assert.Equal(new object[] { "C:", "D:" }, first.messageInfoParameters.ToArray());
+            Assert.Equal(MsBackupInfoId.Success, first.messageInfoID);
+            Assert.Equal(enumEventSeverity.Information, first.eventSeverityForUsage);
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 30, 0), first.datetime);
+            Assert.Equal("2", second.id);
+            Assert.Equal(enumEventSeverity.Critical, second.eventSeverity);
+            Assert.Empty(second.messageInfoParameters);
+        }
+
+        static SELSANIXMessageInfo Event(string id, string messageId, enumEventSeverity severity, params string[] parameters)
+        {
+            SELSANIXMessageInfo info = new SELSANIXMessageInfo();
+            info.id = id;
+            info.datetime = new DateTime(2026, 12, 1, 10, 30, 0);
+            info.messageInfoID = messageId;
+            info.eventSeverity = severity;
+            info.eventSeverityForUsage = severity;
+            info.messageInfoParameters.AddRange(parameters);
+            return info;
         }
     }
 }

@@ -414,6 +414,38 @@ namespace MelsaVex.Helper.DataObject
             {
                 this.status = HVPowerStatusType.PolicyChangedAndEnabled2Disabled;
             }
+            else if (text == HVPowerStatusType.TimezoneChanged.ToString())
+            {
+                this.status = HVPowerStatusType.TimezoneChanged;
+            }
+            else if (text == HVPowerStatusType.AC2DC.ToString())
+            {
+                this.status = HVPowerStatusType.AC2DC;
+            }
+            else if (text == HVPowerStatusType.DC2AC.ToString())
+            {
+                this.status = HVPowerStatusType.DC2AC;
+            }
+            else if (text == HVPowerStatusType.None.ToString())
+            {
+                this.status = HVPowerStatusType.None;
+            }
+            else if (text == HVPowerStatusType.PolicyAssigned.ToString())
+            {
+                this.status = HVPowerStatusType.PolicyAssigned;
+            }
+            else if (text == HVPowerStatusType.PolicyRemoved.ToString())
+            {
+                this.status = HVPowerStatusType.PolicyRemoved;
+            }
+            else if (text == HVPowerStatusType.PolicyChangedAndEnabled.ToString())
+            {
+                this.status = HVPowerStatusType.PolicyChangedAndEnabled;
+            }
+            else if (text == HVPowerStatusType.PolicyChangedAndDisabled.ToString())
+            {
+                this.status = HVPowerStatusType.PolicyChangedAndDisabled;
+            }
             else
             {
                 this.status = HVPowerStatusType.Shutdown;

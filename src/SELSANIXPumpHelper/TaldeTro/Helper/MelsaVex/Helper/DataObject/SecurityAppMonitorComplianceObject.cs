@@ -174,7 +174,7 @@ namespace MelsaVex.Helper.DataObject
 
                     }
                 }
-                else //lack of mapping table on node
+                else if (!retVal) //lack of mapping table on node
                 {
                     if (string.Compare(AgentPresence.ItdAdvancedWatchdog.ToUpper(), uuid.ToUpper(), true) == 0 || AgentPresence.ItdAdvancedWatchdog.ToUpper().Contains(uuid.ToUpper()))
                     {
