@@ -144,8 +144,8 @@ namespace MelsaVex.Helper.BaseThread
 
         public virtual void OnStop()
         {
-            m_evtThreadStopped.Set();
             m_eThreadState = enumState.Stopped;
+            m_evtThreadStopped.Set();
         }//end onStop
 
     }//end class
