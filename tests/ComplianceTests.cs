@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using MelsaVex.Helper.Constant;
 using MelsaVex.Helper.DataObject;
 using MelsaVex.Helper.MessageHistory;
@@ -133,6 +134,23 @@ namespace SELSANIXHelper.Tests
             Assert.Equal(enumEventSeverity.Information, messages[2].eventSeverity);
             Assert.Equal(enumEventSeverity.Information, messages[3].eventSeverity);
             Assert.Equal(enumEventSeverity.Information, messages[3].eventSeverityForUsage);
+
+            ITDEventLogEntry late = Entry(6, "BF6C8B75-A0CD", EventSeverity.Warning, WatchdogState.Expired);
+            late.date = new DateTime(2026, 11, 25, 17, 45, 30, 250);
+            log.EventlogList = new ArrayList { late };
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                string text = ComplianceBaseObject.Serialize(log);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                log = (AMTEventLogComplianceObject)ComplianceBaseObject.Deserialize(text);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(late.date, ((ITDEventLogEntry)log.EventlogList[0]).date);
         }
 
         static ITDEventLogEntry Entry(long id, string weakUuid, EventSeverity severity, WatchdogState state)

@@ -50,6 +50,8 @@ namespace SELSANIXHelper.Tests
             table.data["Name"] = "value";
             table.data["Inner"] = inner;
             table.data["Process"] = new MonitoredProcessInfo("{3}", "app.exe", "App", true, false, true);
+            table.data["First"] = new SecurityAppMonitorConfigDataObject { Firewall = new MonitoredProcessInfo("{4}", "one.exe", "One", true, true, true) };
+            table.data["Second"] = new SecurityAppMonitorConfigDataObject { Firewall = new MonitoredProcessInfo("{5}", "two.exe", "Two", true, true, true) };
 
             string text = BaseDataObject.Serialize(table);
             Assert.DoesNotContain("<", text);
@@ -58,6 +60,8 @@ namespace SELSANIXHelper.Tests
             Assert.Equal("value", back.data["Name"]);
             Assert.Equal("2", ((Hashtable)back.data["Inner"])["Depth"]);
             Assert.True(((MonitoredProcessInfo)table.data["Process"]).IsEqual((MonitoredProcessInfo)back.data["Process"]));
+            Assert.Equal("one.exe", ((SecurityAppMonitorConfigDataObject)back.data["First"]).Firewall.strImageName);
+            Assert.Equal("two.exe", ((SecurityAppMonitorConfigDataObject)back.data["Second"]).Firewall.strImageName);
         }
 
         [Fact]

@@ -143,6 +143,35 @@ namespace SELSANIXHelper.Tests
             Assert.DoesNotContain("Envelope", Encoding.UTF8.GetString(bytes));
             Message read = encoder.ReadMessage(new MemoryStream(bytes), 1 << 16, encoder.ContentType);
             Assert.Equal("secret body", read.GetBody<string>());
+
+            string body = new string('x', 100000);
+            written = new MemoryStream();
+            encoder.WriteMessage(KeyedMessage(encoder, body), written);
+            Assert.Equal(body, encoder.ReadMessage(new MemoryStream(written.ToArray()), 1 << 16, encoder.ContentType).GetBody<string>());
+        }
+
+        static Message KeyedMessage(MessageEncoder encoder, string body)
+        {
+            Message message = Message.CreateMessage(encoder.MessageVersion, "urn:test", body);
+            message.Headers.Add(MessageHeader.CreateHeader(HVMessageEncodingConstant.KeyName, HVMessageEncodingConstant.KeyNamespace, KeyId));
+            return message;
+        }
+
+        [Fact]
+        public void EncoderFailsRatherThanSendPlainTextOrReadNothing()
+        {
+            MessageEncoder encoder = new HVMessageEncodingBindingElement(new TextMessageEncodingBindingElement()).CreateMessageEncoderFactory().Encoder;
+            Message unkeyed = Message.CreateMessage(encoder.MessageVersion, "urn:test", "no key id");
+            Assert.Throws<MessageHeaderException>(() => encoder.WriteMessage(unkeyed, new MemoryStream()));
+            unkeyed = Message.CreateMessage(encoder.MessageVersion, "urn:test", "no key id");
+            Assert.Throws<MessageHeaderException>(() => encoder.WriteMessage(unkeyed, 1 << 16, BufferManager.CreateBufferManager(1 << 16, 1 << 16), 0));
+
+            MemoryStream written = new MemoryStream();
+            encoder.WriteMessage(KeyedMessage(encoder, "cut short"), written);
+            byte[] cut = new byte[written.Length - 5];
+            Array.Copy(written.ToArray(), cut, cut.Length);
+            Assert.ThrowsAny<Exception>(() => encoder.ReadMessage(new MemoryStream(cut), 1 << 16, encoder.ContentType));
+            Assert.ThrowsAny<Exception>(() => encoder.ReadMessage(new ArraySegment<byte>(cut), BufferManager.CreateBufferManager(1 << 16, 1 << 16), encoder.ContentType));
         }
 
         [Fact]

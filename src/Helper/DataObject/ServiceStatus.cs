@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 
@@ -12,7 +13,7 @@ namespace MelsaVex.Helper.DataObject
         public long ID;
         protected override void SerializeMembers(XmlDocument doc, XmlNode root)
         {
-            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "date", date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "stopped", stopped.ToString());
             AddTextField(doc, root, "ID", ID.ToString());
         }
@@ -22,7 +23,7 @@ namespace MelsaVex.Helper.DataObject
             string tmpNodeText = "";
             GetTextField(doc, root, "date", ref tmpNodeText);
             if (tmpNodeText != "")
-                date = DateTime.Parse(tmpNodeText);
+                date = DateTime.Parse(tmpNodeText, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
 
             GetTextField(doc, root, "stopped", ref tmpNodeText);
             if (tmpNodeText != "")

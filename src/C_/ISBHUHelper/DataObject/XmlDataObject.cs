@@ -241,7 +241,7 @@ namespace MelsaVex.Helper.DataObject
             obj = null;
             if ((doc != null) && (root != null))
             {
-                string nodename = "//" + field;
+                string nodename = field;
                 try
                 {
                     XmlNode node = root.SelectSingleNode(nodename);

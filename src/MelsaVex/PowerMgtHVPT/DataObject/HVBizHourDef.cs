@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Reflection;
@@ -346,7 +347,7 @@ namespace MelsaVex.Helper.DataObject
         /// <param name="root"></param>
         protected override void SerializeMembers(XmlDocument doc, XmlNode root)
         {
-            AddTextField(doc, root, "date", this.date.ToString());
+            AddTextField(doc, root, "date", this.date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "status", this.status.ToString());
         }
 
@@ -363,7 +364,7 @@ namespace MelsaVex.Helper.DataObject
             GetTextField(doc, root, "date", ref text);
             if (!String.IsNullOrEmpty(text))
             {
-                this.date = DateTime.Parse(text);
+                this.date = DateTime.Parse(text, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
             }
             GetTextField(doc, root, "status", ref text);
             if (text == HVPowerStatusType.Started.ToString())
@@ -507,7 +508,7 @@ namespace MelsaVex.Helper.DataObject
         /// <param name="root"></param>
         protected override void SerializeMembers(XmlDocument doc, XmlNode root)
         {
-            AddTextField(doc, root, "date", this.date.ToString());
+            AddTextField(doc, root, "date", this.date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "bizOnMinutes", this.bizOnMinutes.ToString());
             AddTextField(doc, root, "noneBizOnMinutes", this.noneBizOnMinutes.ToString());
             AddTextField(doc, root, "isSatisfied", this.isSatisfied.ToString());
@@ -526,7 +527,7 @@ namespace MelsaVex.Helper.DataObject
             GetTextField(doc, root, "date", ref text);
             if (text != "")
             {
-                this.date = DateTime.Parse(text);
+                this.date = DateTime.Parse(text, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
             }
 
             text = "";

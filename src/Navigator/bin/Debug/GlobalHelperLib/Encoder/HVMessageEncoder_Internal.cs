@@ -69,6 +69,7 @@ namespace MelsaVex.Helper.Encoder
             catch (Exception err)
             {
                 SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "HVMessageEncoder.ReadMessage", "Exception: {0}:{1}", err.GetType(), err.Message);
+                throw;
             }
             return readMessage;
         }
@@ -113,8 +114,11 @@ namespace MelsaVex.Helper.Encoder
 
                     Rijndael rjoj = Rijndael.Create();
                     CryptoStream cryptStream = new CryptoStream(st, rjoj.CreateDecryptor(key, initialVector), CryptoStreamMode.Read);
+                    MemoryStream plainStream = new MemoryStream();
+                    cryptStream.CopyTo(plainStream);
+                    plainStream.Position = 0;
 
-                    readMessage = innerEncoder.ReadMessage(cryptStream, maxSizeOfHeaders);
+                    readMessage = innerEncoder.ReadMessage(plainStream, maxSizeOfHeaders);
 
                     cryptStream.Close();
                     st.Close();
@@ -127,6 +131,7 @@ namespace MelsaVex.Helper.Encoder
             catch (Exception err)
             {
                 SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "HVMessageEncoder.ReadMessage", "Exception: {0}:{1}", err.GetType(), err.Message);
+                throw;
             }
             return readMessage;
         }
@@ -154,7 +159,7 @@ namespace MelsaVex.Helper.Encoder
                 catch (Exception err)
                 {
                     SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "HVMessageEncoder", "WriteMessage Message Error: {0}", err.Message);
-                    return plainbuffer;
+                    throw;
                 }
             }
             return plainbuffer;
@@ -194,8 +199,7 @@ namespace MelsaVex.Helper.Encoder
                 catch (Exception err)
                 {
                     SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "HVMessageEncoder", "WriteMessage Message to stream Error: {0}", err.Message);
-                    innerEncoder.WriteMessage(message, stream);
-                    stream.Flush();
+                    throw;
                 }
             }
             else
@@ -234,8 +238,9 @@ namespace MelsaVex.Helper.Encoder
             
             byte[] id = ToIdByte(keyId);
             byte[] newbuffer = bufferManager.TakeBuffer(encryptBytes.Length + id.Length);
-            Array.Copy(id, 0, newbuffer, 0, id.Length);
-            Array.Copy(encryptBytes, 0, newbuffer, id.Length, encryptBytes.Length);
+            Array.Copy(encryptBytes, 0, newbuffer, 0, messageOffset);
+            Array.Copy(id, 0, newbuffer, messageOffset, id.Length);
+            Array.Copy(encryptBytes, messageOffset, newbuffer, messageOffset + id.Length, encryptBytes.Length - messageOffset);
 
             bufferManager.ReturnBuffer(buffer.Array);
             ArraySegment<byte> retersult = new ArraySegment<byte>(newbuffer, messageOffset,

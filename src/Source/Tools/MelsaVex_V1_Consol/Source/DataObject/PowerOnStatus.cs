@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 
@@ -15,7 +16,7 @@ namespace MelsaVex.Helper.DataObject
 
         protected override void SerializeMembers(XmlDocument doc, XmlNode root)
         {
-            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "date", date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "ID", ID.ToString());
             AddTextField(doc, root, "StatusId", StatusId.ToString());
             AddTextField(doc, root, "Info", Info);
@@ -25,7 +26,7 @@ namespace MelsaVex.Helper.DataObject
             string tmpNodeText = string.Empty;
             GetTextField(doc, root, "date", ref tmpNodeText);
             if (!string.IsNullOrEmpty(tmpNodeText))
-                date = DateTime.Parse(tmpNodeText);
+                date = DateTime.Parse(tmpNodeText, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
 
             tmpNodeText = string.Empty;
             GetTextField(doc, root, "ID", ref tmpNodeText);

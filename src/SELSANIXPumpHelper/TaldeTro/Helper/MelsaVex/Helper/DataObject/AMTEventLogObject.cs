@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Xml.Serialization;
 using System.Xml;
 using MelsaVex.Helper.MessageHistory;
@@ -113,7 +114,7 @@ namespace MelsaVex.Helper.DataObject
             AddTextField(doc, root, "eventdetail", eventdetail);
             AddTextField(doc, root, "evnetdata", eventdata);
             AddTextField(doc, root, "ID", ID.ToString());
-            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "date", date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "statechange", statechange.ToString());
             AddTextField(doc, root, "eventseverity", eventseverity.ToString());
         }
@@ -140,7 +141,7 @@ namespace MelsaVex.Helper.DataObject
             GetTextField(doc, root, "date", ref tempData);
             if (tempData != "")
             {
-                date = DateTime.Parse(tempData);
+                date = DateTime.Parse(tempData, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
             }
             
             GetTextField(doc, root, "statechange", ref tempData);

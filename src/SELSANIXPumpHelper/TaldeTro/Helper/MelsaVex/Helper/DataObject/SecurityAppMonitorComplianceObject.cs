@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Xml.Serialization;
 using System.Xml;
 using MelsaVex.Helper.MessageHistory;
@@ -71,7 +72,7 @@ namespace MelsaVex.Helper.DataObject
         protected override void SerializeMembers(XmlDocument doc, XmlNode root)
         {
             AddTextField(doc, root, "ID", ID.ToString());
-            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "date", date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "type", eChangeType.ToString());
         }
 
@@ -86,7 +87,7 @@ namespace MelsaVex.Helper.DataObject
             GetTextField(doc, root, "date", ref tempData);
             if (tempData != "")
             {
-                date = DateTime.Parse(tempData);
+                date = DateTime.Parse(tempData, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
             }
 
             GetTextField(doc, root, "type", ref tempData);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 
@@ -15,7 +16,7 @@ namespace MelsaVex.Helper.DataObject
         public long ID;
         protected override void SerializeMembers(XmlDocument doc, XmlNode root)
         {
-            AddTextField(doc, root, "date", date.ToString());
+            AddTextField(doc, root, "date", date.ToString("o", CultureInfo.InvariantCulture));
             AddTextField(doc, root, "IsBizDay", IsBizDay.ToString());
             AddTextField(doc, root, "BizPowerOnMinutes", BizPowerOnMinutes.ToString());
             AddTextField(doc, root, "NonBizPowerOnMinutes", NonBizPowerOnMinutes.ToString());
@@ -28,7 +29,7 @@ namespace MelsaVex.Helper.DataObject
             string tmpNodeText = "";
             GetTextField(doc, root, "date", ref tmpNodeText);
             if (tmpNodeText != "")
-                date = DateTime.Parse(tmpNodeText);
+                date = DateTime.Parse(tmpNodeText, CultureInfo.CurrentCulture, DateTimeStyles.RoundtripKind);
 
             GetTextField(doc, root, "IsBizDay", ref tmpNodeText);
             if (tmpNodeText != "")
