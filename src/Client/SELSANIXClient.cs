@@ -59,7 +59,7 @@ namespace MelsaVex.Helper.Client
                     }
                     else
                     {
-                        ITDClientID = strLocalUuid.ToString();
+                        ITDClientID = strLocalUuid;
                     }
                     SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGINFO, "SELSANIXClient.GetID", "ClientId is {0}", ITDClientID);
                 }

@@ -58,7 +58,7 @@ namespace MelsaVex.Helper.Compression
                 ds.Close();
                 ms.Close();
 
-                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGINFO, "SELSANIXCompressionUtil.Compress", "Compress Success:Before Decompress {0}, After Decompress {1}", src.Length, result.Length);
+                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGINFO, "SELSANIXCompressionUtil.Decompress", "Compress Success:Before Decompress {0}, After Decompress {1}", src.Length, result.Length);
 
                 return result;
             }

@@ -55,7 +55,7 @@ namespace MelsaVex.Helper.DataObject
         }
     }
     /// <summary>
-    /// data object for Amt General Infomation.
+    /// data object for Amt General Information.
     /// </summary>
     public class AmtGeneralInfoDataObject : BaseDataObject
     {

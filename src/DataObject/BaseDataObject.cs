@@ -36,7 +36,7 @@ namespace MelsaVex.Helper.DataObject
                 if (obj.IsRequireCompression())
                 {
                     // logging
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGDEBUG, "Deserialize", "Compress object : {0}", obj.GetType());
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGDEBUG, "Serialize", "Compress object : {0}", obj.GetType());
 
                     serializedString = SELSANIXCompressionUtil.Compress(serializedString);
                 }

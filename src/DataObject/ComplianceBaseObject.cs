@@ -88,7 +88,7 @@ namespace MelsaVex.Helper.DataObject
             }
             catch (Exception e)
             {
-                logger.Log(SELSANIXLogLevel.LOGERROR, "DeSerialize", "{0}", e.Message);
+                logger.Log(SELSANIXLogLevel.LOGERROR, "Deserialize", "{0}", e.Message);
             }
             return obj;
         }

@@ -282,7 +282,7 @@ namespace MelsaVex.Helper.DataObject
             }
             catch (System.Exception e)
             {
-                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.ERROR, "Serialize", "{0}", e.Message);
+                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "Serialize", "{0}", e.Message);
             }
             return result;
         }
@@ -291,9 +291,9 @@ namespace MelsaVex.Helper.DataObject
             HVBizHourDef obj = null;
             try
             {
-                Assembly asmly = Assembly.GetAssembly(type);
+                Assembly resAssembly = Assembly.GetAssembly(type);
 
-                obj = (HVBizHourDef)asmly.CreateInstance(type.FullName);
+                obj = (HVBizHourDef)resAssembly.CreateInstance(type.FullName);
                 if (obj != null)
                 {
                     obj.DeserializeObject(data);
@@ -301,7 +301,7 @@ namespace MelsaVex.Helper.DataObject
             }
             catch (System.Exception e)
             {
-                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.ERROR, "DeSerialize", "{0}", e.Message);
+                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "Deserialize", "{0}", e.Message);
             }
             return obj;
         }

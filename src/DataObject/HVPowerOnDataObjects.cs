@@ -13,7 +13,7 @@ namespace MelsaVex.Helper.DataObject
     public class HVPowerOnTimesLogDataObject : BaseDataObject
     {
         /// <summary>
-        /// record the Pow once on time.
+        /// record the power-on times.
         /// </summary>
         public HVPowerOnTimesLog m_PmtLog;
 
@@ -59,7 +59,7 @@ namespace MelsaVex.Helper.DataObject
         }
 
         /// <summary>
-        /// method to init the pow once time log.
+        /// method to init the power-on times log.
         /// </summary>
         /// <param name="date"></param>
         /// <returns></returns>

@@ -103,12 +103,12 @@ namespace MelsaVex.Helper.DataObject
 
         protected override bool DeserializeMembers(XmlDocument doc, XmlNode root)
         {
-            XmlDataObject tempAppInfo = null;
+            XmlDataObject tempBizHourDef = null;
 
-            GetObjectField(doc, root, "bhDef", ref tempAppInfo);
-            if (tempAppInfo != null)
+            GetObjectField(doc, root, "bhDef", ref tempBizHourDef);
+            if (tempBizHourDef != null)
             {
-                bhDef = tempAppInfo as HVBizHourDef;
+                bhDef = tempBizHourDef as HVBizHourDef;
             }
 
             return true;

@@ -51,53 +51,53 @@ namespace MelsaVex.Helper.DataObject
                          int iTotalPowerOnMinutes = powerComplianceSummaryItem.BizPowerOnMinutes % 60;
 
                          messageInfo.messageInfoParameters = new System.Collections.ArrayList();
-						 string partSubfix1 = "_1HM";
-						 string partSubfix2 = "_2HM"; 
+						 string partSuffix1 = "_1HM";
+						 string partSuffix2 = "_2HM"; 
                          if (iPowerOnHours == 0 && iPowerOnMinutes != 0)
                          {
                              messageInfo.messageInfoParameters.Add(iPowerOnMinutes.ToString());
-                             partSubfix1 = "_1M";
+                             partSuffix1 = "_1M";
                          }
                          else if (iPowerOnHours != 0 && iPowerOnMinutes == 0)
                          {
                              messageInfo.messageInfoParameters.Add(iPowerOnHours.ToString());
-							 partSubfix1 = "_1H";
+							 partSuffix1 = "_1H";
                          }
                          else if (iPowerOnHours == 0 && iPowerOnMinutes == 0)
                          {
                              messageInfo.messageInfoParameters.Add(iPowerOnMinutes.ToString());
-							 partSubfix1 = "_1M";
+							 partSuffix1 = "_1M";
                          }
 						 else
                          {
                              messageInfo.messageInfoParameters.Add(iPowerOnHours.ToString());
                              messageInfo.messageInfoParameters.Add(iPowerOnMinutes.ToString());
-							 partSubfix1 = "_1HM";
+							 partSuffix1 = "_1HM";
                          }
 
                          if (iTotalPowerOnHours == 0 && iTotalPowerOnMinutes != 0)
                          {
                              messageInfo.messageInfoParameters.Add(iTotalPowerOnMinutes.ToString());
-							 partSubfix2 = "_2M";
+							 partSuffix2 = "_2M";
                          }
                          else if (iTotalPowerOnHours != 0 && iTotalPowerOnMinutes == 0)
                          {
                              messageInfo.messageInfoParameters.Add(iTotalPowerOnHours.ToString());
-							 partSubfix2 = "_2H";
+							 partSuffix2 = "_2H";
                          }
                          else if (iTotalPowerOnHours == 0 && iTotalPowerOnMinutes == 0)
                          {
                              messageInfo.messageInfoParameters.Add(iTotalPowerOnMinutes.ToString());
-							 partSubfix2 = "_2M";
+							 partSuffix2 = "_2M";
                          }
                          else
                          {
                              messageInfo.messageInfoParameters.Add(iTotalPowerOnHours.ToString());
                              messageInfo.messageInfoParameters.Add(iTotalPowerOnMinutes.ToString());
-							 partSubfix2 = "_2HM";
+							 partSuffix2 = "_2HM";
                          }
 
-                         messageInfo.messageInfoID = PowerOnMessageInfoId.PowerOnTimeSummaryPerDay + partSubfix1 + partSubfix2;
+                         messageInfo.messageInfoID = PowerOnMessageInfoId.PowerOnTimeSummaryPerDay + partSuffix1 + partSuffix2;
 
                          messageInfoList.Add(messageInfo);
                     }
@@ -162,13 +162,13 @@ namespace MelsaVex.Helper.DataObject
                          for (i = 0; i < m_powerOnStatus.Length; i++)
                          {
                               PowerOnStatus temp = m_powerOnStatus[i];
-                              if ((int)(temp.StatusId) != (int)(HVPowerStatusType.None) && 
-                                  (int)(temp.StatusId) != (int)(HVPowerStatusType.PolicyChangedAndEnabled) && 
-                                  (int)(temp.StatusId) != (int)(HVPowerStatusType.PolicyAssigned) && 
-                                  (int)(temp.StatusId) != (int)(HVPowerStatusType.PolicyEnabled) && 
-                                  (int)(temp.StatusId) != (int)(HVPowerStatusType.PolicyRemoved) && 
-                                  (int)(temp.StatusId) != (int)(HVPowerStatusType.PolicyChangedAndDisabled) && 
-                                  (int)(temp.StatusId) != (int)(HVPowerStatusType.PolicyDisabled))
+                              if (temp.StatusId != (int)HVPowerStatusType.None && 
+                                  temp.StatusId != (int)HVPowerStatusType.PolicyChangedAndEnabled && 
+                                  temp.StatusId != (int)HVPowerStatusType.PolicyAssigned && 
+                                  temp.StatusId != (int)HVPowerStatusType.PolicyEnabled && 
+                                  temp.StatusId != (int)HVPowerStatusType.PolicyRemoved && 
+                                  temp.StatusId != (int)HVPowerStatusType.PolicyChangedAndDisabled && 
+                                  temp.StatusId != (int)HVPowerStatusType.PolicyDisabled)
                               {
                                    SELSANIXMessageInfo messageInfo = new SELSANIXMessageInfo();
 

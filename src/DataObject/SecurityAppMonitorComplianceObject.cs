@@ -145,7 +145,7 @@ namespace MelsaVex.Helper.DataObject
             
         }
 
-        public bool GetApplicationInfoFromUUID(string uuid, ref string applicationame, ref ApplicationType type)
+        public bool GetApplicationInfoFromUUID(string uuid, ref string applicationName, ref ApplicationType type)
         {
          
             bool retVal = false;
@@ -155,7 +155,7 @@ namespace MelsaVex.Helper.DataObject
               
                 if (string.Compare(AgentPresence.ItdServiceWatchdog.ToUpper(), uuid.ToUpper(), true) == 0 || AgentPresence.ItdServiceWatchdog.ToUpper().Contains(uuid.ToUpper()))
                 {
-                    applicationame = "IT Director Services";
+                    applicationName = "IT Director Services";
                     type = ApplicationType.ITDService;
                     retVal = true;
                 }
@@ -167,7 +167,7 @@ namespace MelsaVex.Helper.DataObject
                     {
                         if (string.Compare(appMonitorMappingEntry.strGUID.ToUpper(), uuid.ToUpper(), true) == 0 || appMonitorMappingEntry.strGUID.ToUpper().Contains(uuid.ToUpper()))
                         {
-                            applicationame = appMonitorMappingEntry.strFriendlyName;
+                            applicationName = appMonitorMappingEntry.strFriendlyName;
                             type = appMonitorMappingEntry.appType;
                             retVal = true;
                             break;
@@ -179,31 +179,31 @@ namespace MelsaVex.Helper.DataObject
                 {
                     if (string.Compare(AgentPresence.ItdAdvancedWatchdog.ToUpper(), uuid.ToUpper(), true) == 0 || AgentPresence.ItdAdvancedWatchdog.ToUpper().Contains(uuid.ToUpper()))
                     {
-                        applicationame = string.Empty;
+                        applicationName = string.Empty;
                         type = ApplicationType.AdvancedApp;
                         retVal = true;
                     }
                     else if (string.Compare(AgentPresence.ItdAntiSpywareWatchdog.ToUpper(), uuid.ToUpper(), true) == 0 || AgentPresence.ItdAntiSpywareWatchdog.ToUpper().Contains(uuid.ToUpper()))
                     {
-                        applicationame = string.Empty;
+                        applicationName = string.Empty;
                         type = ApplicationType.AntiSpyware;
                         retVal = true;
                     }
                     else if (string.Compare(AgentPresence.ItdAntiVirusWatchdog.ToUpper(), uuid.ToUpper(), true) == 0 || AgentPresence.ItdAntiVirusWatchdog.ToUpper().Contains(uuid.ToUpper()))
                     {
-                        applicationame = string.Empty;
+                        applicationName = string.Empty;
                         type = ApplicationType.AntiVirus;
                         retVal = true;
                     }
                     else if (string.Compare(AgentPresence.ItdFirewallWatchdog.ToUpper(), uuid.ToUpper(), true) == 0 || AgentPresence.ItdFirewallWatchdog.ToUpper().Contains(uuid.ToUpper()))
                     {
-                        applicationame = string.Empty;
+                        applicationName = string.Empty;
                         type = ApplicationType.Firewall;
                         retVal = true;
                     }
                     else //if not found , put protocol as unknown..
                      {
-                        applicationame = string.Empty;
+                        applicationName = string.Empty;
                         type = ApplicationType.Unknown;
                         retVal = false;
                     }                    

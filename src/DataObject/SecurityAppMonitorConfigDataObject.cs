@@ -139,19 +139,19 @@ namespace MelsaVex.Helper.DataObject
 			XmlDataObject ObjFirewall = null;
 			GetObjectField(doc, root, "Firewall", ref ObjFirewall);
 			if (ObjFirewall != null)
-				Firewall = (MonitoredProcessInfo)(ObjFirewall as MonitoredProcessInfo);
+				Firewall = ObjFirewall as MonitoredProcessInfo;
 
 			// AntiVirus
 			XmlDataObject ObjAV = null;
 			GetObjectField(doc, root, "AntiVirus", ref ObjAV);
 			if (ObjAV != null)
-				AntiVirus = (MonitoredProcessInfo)(ObjAV as MonitoredProcessInfo);
+				AntiVirus = ObjAV as MonitoredProcessInfo;
 
 			// AntiSpyware
 			XmlDataObject ObjAS = null;
 			GetObjectField(doc, root, "AntiSpyware", ref ObjAS);
 			if (ObjAS != null)
-				AntiSpyware = (MonitoredProcessInfo)(ObjAS as MonitoredProcessInfo);
+				AntiSpyware = ObjAS as MonitoredProcessInfo;
 
 			//AdvProcesses
 			XmlDataObject[] ObjAP = null;

@@ -71,7 +71,7 @@ namespace MelsaVex.Helper.DataObject
             }
             catch (XmlException e)
             {
-                logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
             }
             return bSucceed;
         }
@@ -114,7 +114,7 @@ namespace MelsaVex.Helper.DataObject
                 }
                 catch (XPathException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
             return bSucceed;
@@ -141,15 +141,15 @@ namespace MelsaVex.Helper.DataObject
                     }
                     catch (System.ArgumentException e)
                     {
-                        logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                        logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                     }
                     catch (System.InvalidOperationException e)
                     {
-                        logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                        logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                     }
                     catch (Exception e)
                     {
-                        logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                        logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                     }
                 }
             }
@@ -161,10 +161,9 @@ namespace MelsaVex.Helper.DataObject
 
             if ((doc != null) && (root != null))
             {
-                string fieldname = field;
                 try
                 {
-                    XmlNode node = root.SelectSingleNode(fieldname);
+                    XmlNode node = root.SelectSingleNode(field);
                     if (node != null)
                     {
                         int i = 0;
@@ -193,19 +192,19 @@ namespace MelsaVex.Helper.DataObject
                 }
                 catch (XPathException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.ArgumentNullException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.IndexOutOfRangeException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.ArgumentException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
             return bSucceed;
@@ -219,18 +218,18 @@ namespace MelsaVex.Helper.DataObject
                 {
                     XmlNode node = doc.CreateElement(field);
                     XmlAttribute attr = doc.CreateAttribute("classname");
-                    attr.Value = (obj.GetType()).FullName;
+                    attr.Value = obj.GetType().FullName;
                     node.Attributes.SetNamedItem(attr);
                     obj.SerializeMembers(doc, node);
                     root.AppendChild(node);
                 }
                 catch (System.ArgumentException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.InvalidOperationException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
         }
@@ -241,10 +240,9 @@ namespace MelsaVex.Helper.DataObject
             obj = null;
             if ((doc != null) && (root != null))
             {
-                string nodename = field;
                 try
                 {
-                    XmlNode node = root.SelectSingleNode(nodename);
+                    XmlNode node = root.SelectSingleNode(field);
                     if (node != null)
                     {
                         string classname = "";
@@ -266,7 +264,7 @@ namespace MelsaVex.Helper.DataObject
                 }
                 catch (XPathException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
             return bSucceed;
@@ -283,8 +281,7 @@ namespace MelsaVex.Helper.DataObject
                     {
                         field = ((XmlDataObject)(objlist.GetValue(0))).Type;
                     }
-                    string fieldname = field;
-                    XmlNode fnode = doc.CreateElement(fieldname);
+                    XmlNode fnode = doc.CreateElement(field);
                     if (fnode != null)
                     {
                         try
@@ -302,11 +299,11 @@ namespace MelsaVex.Helper.DataObject
                         }
                         catch (System.ArgumentException e)
                         {
-                            logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                            logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                         }
                         catch (System.InvalidOperationException e)
                         {
-                            logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                            logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                         }
 
                         root.AppendChild(fnode);
@@ -323,8 +320,7 @@ namespace MelsaVex.Helper.DataObject
             {
                 try
                 {
-                    string fieldname = field;
-                    XmlNode node = root.SelectSingleNode(fieldname);
+                    XmlNode node = root.SelectSingleNode(field);
                     if (node != null)
                     {
                         XmlNodeList childnodes = node.ChildNodes;
@@ -366,27 +362,27 @@ namespace MelsaVex.Helper.DataObject
                 }
                 catch (XPathException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.ArgumentNullException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.IndexOutOfRangeException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.ArgumentException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.NotSupportedException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.MissingMethodException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
             return bSucceed;
@@ -405,7 +401,7 @@ namespace MelsaVex.Helper.DataObject
                     
                     foreach (string key in table.Keys)
                     {
-                        Object val = (Object)table[key];
+                        Object val = table[key];
                         if ((key != "") && (val != null))
                         {
                             XmlNode node = doc.CreateElement("Element");
@@ -437,15 +433,15 @@ namespace MelsaVex.Helper.DataObject
                 }
                 catch (System.ArgumentException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (System.InvalidOperationException e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (Exception e)
                 {
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
         }
@@ -455,11 +451,10 @@ namespace MelsaVex.Helper.DataObject
             bool bSucceed = false;
             if ((doc != null) && (root != null))
             {
-                string fieldname = field;
                 bSucceed = true;
                 try
                 {
-                    XmlNode fnode = root.SelectSingleNode(fieldname);
+                    XmlNode fnode = root.SelectSingleNode(field);
                     if (fnode != null)
                     {
                         XmlNodeList nodelist = fnode.ChildNodes;
@@ -505,14 +500,14 @@ namespace MelsaVex.Helper.DataObject
                                                 // This is another hash table
                                                 Hashtable vtable = new Hashtable();
                                                 GetHashtableField(doc, node, "Value", ref vtable);
-                                                val = (Object)vtable;
+                                                val = vtable;
                                             }
                                         }
                                         else
                                         {
                                             string text = "";
                                             GetTextField(doc, node, "Value", ref text);
-                                            val = (Object)text;
+                                            val = text;
                                         }
                                     }
                                 }
@@ -527,12 +522,12 @@ namespace MelsaVex.Helper.DataObject
                 catch (XPathException e)
                 {
                     bSucceed = false;
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
                 catch (Exception e)
                 {
                     bSucceed = false;
-                    logger.Log(SELSANIXLogLevel.Error, type, "{0}", e.Message);
+                    logger.Log(SELSANIXLogLevel.LOGERROR, type, "{0}", e.Message);
                 }
             }
             return bSucceed;

@@ -45,17 +45,17 @@ namespace MelsaVex.Helper.Encoder
             {
                 if (HVMessageEncodingBindingElement.KeyQuerier != null)
                 {
-                    byte[] newBinding = null;
-                    byte[] newInitialVector = null;
+                    byte[] key = null;
+                    byte[] initialVector = null;
 
-                    byte[] bb = new byte[16];
-                    Array.Copy(buffer.Array, 0, bb, 0, 16);
-                    string guidString = ToIdString(bb);
+                    byte[] idBytes = new byte[16];
+                    Array.Copy(buffer.Array, 0, idBytes, 0, 16);
+                    string guidString = ToIdString(idBytes);
 
-                    HVMessageEncodingBindingElement.KeyQuerier.GetKey(guidString, ref newBinding, ref newInitialVector);
+                    HVMessageEncodingBindingElement.KeyQuerier.GetKey(guidString, ref key, ref initialVector);
 
                     ArraySegment<byte> data = DecryptData(guidString,
-                        buffer, bufferManager, newBinding, newInitialVector);
+                        buffer, bufferManager, key, initialVector);
 
                     readMessage = innerEncoder.ReadMessage(data, bufferManager);
                     readMessage.Properties.Encoder = this;
@@ -84,9 +84,9 @@ namespace MelsaVex.Helper.Encoder
                     byte[] key = null;
                     byte[] initialVector = null;
 
-                    byte[] bb = new byte[16];
-                    stream.Read(bb, 0, 16);
-                    string guidString = ToIdString(bb);
+                    byte[] idBytes = new byte[16];
+                    stream.Read(idBytes, 0, 16);
+                    string guidString = ToIdString(idBytes);
 
                     MemoryStream st = new MemoryStream();
                     int allSize = 0;
@@ -112,8 +112,8 @@ namespace MelsaVex.Helper.Encoder
                     st.Position = 0;
                     HVMessageEncodingBindingElement.KeyQuerier.GetKey(guidString, ref key, ref initialVector);
 
-                    Rijndael rjoj = Rijndael.Create();
-                    CryptoStream cryptStream = new CryptoStream(st, rjoj.CreateDecryptor(key, initialVector), CryptoStreamMode.Read);
+                    Rijndael rijndael = Rijndael.Create();
+                    CryptoStream cryptStream = new CryptoStream(st, rijndael.CreateDecryptor(key, initialVector), CryptoStreamMode.Read);
                     MemoryStream plainStream = new MemoryStream();
                     cryptStream.CopyTo(plainStream);
                     plainStream.Position = 0;
@@ -152,9 +152,7 @@ namespace MelsaVex.Helper.Encoder
 
                     HVMessageEncodingBindingElement.KeyQuerier.GetKey(messageTo, ref key, ref initialVector);
 
-                    ArraySegment<byte> encryptBuffer = EncryptData(messageTo, plainbuffer, bufferManager, messageOffset, key, initialVector);
-
-                    return encryptBuffer;
+                    return EncryptData(messageTo, plainbuffer, bufferManager, messageOffset, key, initialVector);
                 }
                 catch (Exception err)
                 {
@@ -178,8 +176,8 @@ namespace MelsaVex.Helper.Encoder
                     MemoryStream ms = new MemoryStream();
                     HVMessageEncodingBindingElement.KeyQuerier.GetKey(messageTo, ref key, ref initialVector);
 
-                    Rijndael rjoj = Rijndael.Create();
-                    CryptoStream cryptStream = new CryptoStream(ms, rjoj.CreateEncryptor(key, initialVector), CryptoStreamMode.Write);
+                    Rijndael rijndael = Rijndael.Create();
+                    CryptoStream cryptStream = new CryptoStream(ms, rijndael.CreateEncryptor(key, initialVector), CryptoStreamMode.Write);
 
                     innerEncoder.WriteMessage(message, cryptStream);
                     cryptStream.Flush();
@@ -227,8 +225,8 @@ namespace MelsaVex.Helper.Encoder
             MemoryStream ms = new MemoryStream();
             ms.Write(buffer.Array, 0, messageOffset);
 
-            Rijndael rjoj = Rijndael.Create();
-            CryptoStream cryptStream = new CryptoStream(ms, rjoj.CreateEncryptor(key, initialVector), CryptoStreamMode.Write);
+            Rijndael rijndael = Rijndael.Create();
+            CryptoStream cryptStream = new CryptoStream(ms, rijndael.CreateEncryptor(key, initialVector), CryptoStreamMode.Write);
             cryptStream.Write(buffer.Array, messageOffset, buffer.Count);
             cryptStream.Flush();
             cryptStream.Close();
@@ -243,9 +241,8 @@ namespace MelsaVex.Helper.Encoder
             Array.Copy(encryptBytes, messageOffset, newbuffer, messageOffset + id.Length, encryptBytes.Length - messageOffset);
 
             bufferManager.ReturnBuffer(buffer.Array);
-            ArraySegment<byte> retersult = new ArraySegment<byte>(newbuffer, messageOffset,
+            return new ArraySegment<byte>(newbuffer, messageOffset,
                 encryptBytes.Length + id.Length - messageOffset);
-            return retersult;
         }
 
         private ArraySegment<byte> DecryptData(string keyId, ArraySegment<byte> buffer, 
@@ -268,8 +265,8 @@ namespace MelsaVex.Helper.Encoder
             int allSize = 0;
             int blockSize = 1024;
             byte[] b = bufferManager.TakeBuffer(blockSize);
-            Rijndael rjoj = Rijndael.Create();
-            CryptoStream cryptStream = new CryptoStream(ms, rjoj.CreateDecryptor(key, initialVector), CryptoStreamMode.Read);
+            Rijndael rijndael = Rijndael.Create();
+            CryptoStream cryptStream = new CryptoStream(ms, rijndael.CreateDecryptor(key, initialVector), CryptoStreamMode.Read);
             while (true)
             {
                 int size = 0;

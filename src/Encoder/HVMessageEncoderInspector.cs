@@ -47,7 +47,7 @@ namespace MelsaVex.Helper.Encoder
                 value = headers[name] as string;
                 if (value != "")
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGINFO, "SELSANIXMessageInspector.BeforeSendRequest",
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGINFO, "HVMessageEncoderInspector.BeforeSendRequest",
                             "Add Header : {0}={1}", name, value);
 
                     request.Headers.Add(MessageHeader.CreateHeader(name, HVMessageEncodingConstant.KeyNamespace, value));

@@ -6,7 +6,7 @@ namespace MelsaVex.Helper.FileSystem
     public class FsRedirector
     {
         [DllImport("kernel32.dll")]
-        private static extern bool IsWow64Process(System.IntPtr hProcess, out bool bWom64Process);
+        private static extern bool IsWow64Process(System.IntPtr hProcess, out bool bWow64Process);
 
         [DllImport("kernel32.dll")]
         private static extern bool Wow64DisableWow64FsRedirection(out System.IntPtr oldValue);

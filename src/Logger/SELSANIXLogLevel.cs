@@ -6,8 +6,6 @@ namespace MelsaVex.Helper.Logger
         LOGDEBUG,
         LOGWARNING,
         LOGERROR,
-        LOGFATAL,
-        Error = LOGERROR,
-        ERROR = LOGERROR
+        LOGFATAL
     }
 }

@@ -4,11 +4,11 @@ namespace MelsaVex.Helper.RegistryHelper
 {
 	public class SELSANIXRegistry
 	{
-		public static UIntPtr HKEY_CLASSES_ROOT = ((UIntPtr)((UInt32)0x80000000u));
-		public static UIntPtr HKEY_CURRENT_USER = ((UIntPtr)((UInt32)0x80000001u));
-		public static UIntPtr HKEY_LOCAL_MACHINE = ((UIntPtr)((UInt32)0x80000002u));
-		public static UIntPtr HKEY_USERS = ((UIntPtr)((UInt32)0x80000003u));
-		public static UIntPtr HKEY_CURRENT_CONFIG = ((UIntPtr)((UInt32)0x80000005u));
+		public static UIntPtr HKEY_CLASSES_ROOT = (UIntPtr)0x80000000u;
+		public static UIntPtr HKEY_CURRENT_USER = (UIntPtr)0x80000001u;
+		public static UIntPtr HKEY_LOCAL_MACHINE = (UIntPtr)0x80000002u;
+		public static UIntPtr HKEY_USERS = (UIntPtr)0x80000003u;
+		public static UIntPtr HKEY_CURRENT_CONFIG = (UIntPtr)0x80000005u;
 
 		public static int KEY_ALL_ACCESS = 983103; // (0x000F003F)
 		public static int KEY_READ = 131097; // (0x00020019)

@@ -24,14 +24,13 @@ namespace MelsaVex.Helper.Setting
                         return null;
                     }
 
-                    object obj = new object();
-                    obj = regkey.GetValue(key);
+                    object obj = regkey.GetValue(key);
                     regkey.Close();
                     return obj;
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.GetValue", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.GetValue", "{0}", ex.Message);
                     return null;
                 }
             }
@@ -56,7 +55,7 @@ namespace MelsaVex.Helper.Setting
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.SetValue", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.SetValue", "{0}", ex.Message);
                     return false;
                 }
             }
@@ -81,7 +80,7 @@ namespace MelsaVex.Helper.Setting
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.DeleteValue", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.DeleteValue", "{0}", ex.Message);
                     return false;
                 }
             }
@@ -107,7 +106,7 @@ namespace MelsaVex.Helper.Setting
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.EnumValues", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.EnumValues", "{0}", ex.Message);
                     return null;
                 }
             }
@@ -119,20 +118,20 @@ namespace MelsaVex.Helper.Setting
             {
                 try
                 {
-                    string[] strngs = null;
+                    string[] subKeyNames = null;
 
                     RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
                     if (regkey != null)
                     {
-                        strngs = regkey.GetSubKeyNames();
+                        subKeyNames = regkey.GetSubKeyNames();
                         regkey.Close();
                     }
 
-                    return strngs;
+                    return subKeyNames;
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.EnumKeys", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.EnumKeys", "{0}", ex.Message);
                     return null;
                 }
             }
@@ -164,8 +163,7 @@ namespace MelsaVex.Helper.Setting
                             return false;
                         }
 
-                        object obj = new object();
-                        obj = regkey.GetValue(key);
+                        object obj = regkey.GetValue(key);
 
                         if (obj != null)
                         {
@@ -208,7 +206,7 @@ namespace MelsaVex.Helper.Setting
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.ExportValue", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.ExportValue", "{0}", ex.Message);
                     return false;
                 }
             }
@@ -228,7 +226,7 @@ namespace MelsaVex.Helper.Setting
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "RegistrySetting.ImportValue", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "RegistrySetting.ImportValue", "{0}", ex.Message);
                     return false;
                 }
             }
@@ -282,8 +280,7 @@ namespace MelsaVex.Helper.Setting
                 XmlAttribute Attribute_type = doc.CreateAttribute("keytype");
                 XmlAttribute Attribute_value = doc.CreateAttribute("value");
 
-                object obj = new object();
-                obj = SubKey.GetValue(key);
+                object obj = SubKey.GetValue(key);
 
                 if (obj != null)
                 {

@@ -17,21 +17,21 @@ namespace MelsaVex.Helper.Utility
         {
             get
             {
-                string lmsf = string.Empty;
+                string lmsFile = string.Empty;
                 try
                 {
                     String AMTPath = RegistrySettingMethod.GetValue(RegistrySettingCatalog.IntelAMT, String.Empty, "InstallPath") as String;
                     if (!string.IsNullOrEmpty(AMTPath))
                     {
-                        lmsf = AMTPath + "\\LMS\\LMS.exe";
+                        lmsFile = AMTPath + "\\LMS\\LMS.exe";
                     }
                 }
                 catch (Exception)
                 {
-                    lmsf = string.Empty;
+                    lmsFile = string.Empty;
                 }
 
-                return lmsf;
+                return lmsFile;
             }
         }
 

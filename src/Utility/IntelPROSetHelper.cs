@@ -9,7 +9,7 @@ namespace MelsaVex.Helper.Utility
 
     public class IntelPROSetHelper
     {
-        private static int iAMTe
+        private static int iAmtSync
         {
             get
             {
@@ -49,7 +49,7 @@ namespace MelsaVex.Helper.Utility
         public static bool IsPROSetAutoSyncProfile()
         {
             bool bEnable = false;
-            int iUserCfg = IntelPROSetHelper.iAMTe;
+            int iUserCfg = IntelPROSetHelper.iAmtSync;
             if (((iUserCfg & ProsetInfo.UserEnable) == ProsetInfo.UserEnable) &&
                 ((iUserCfg & ProsetInfo.UserBlocked) == 0) &&
                 (IntelPROSetHelper.IsRejectListEmpty()))
@@ -114,11 +114,11 @@ namespace MelsaVex.Helper.Utility
         {
             ClearRejectList();
 
-            int iUserCfg = IntelPROSetHelper.iAMTe;
+            int iUserCfg = IntelPROSetHelper.iAmtSync;
             iUserCfg = iUserCfg | ProsetInfo.UserEnable;
             iUserCfg = iUserCfg & ~(ProsetInfo.UserBlocked);
 
-            iAMTe = iUserCfg;
+            iAmtSync = iUserCfg;
 
             return (true);
         }

@@ -59,7 +59,7 @@ namespace MelsaVex.Helper.Utility
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error,
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR,
                                                  "SELSANIXSystemStateUtility.PowerState",
                                                  "Failed to query Power state: {0}", ex.Message);
                     return SystemPowerState.Unknown;

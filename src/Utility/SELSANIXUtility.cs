@@ -151,24 +151,24 @@ namespace MelsaVex.Helper.Utility
                         }
                     }
 
-                    string sSRtring = string.Empty;
-                    ManagementObjectSearcher CsItems2 = new ManagementObjectSearcher("root\\CIMV2", "SELECT Version FROM Win32_OperatingSystem");
-                    foreach (ManagementObject CsItem2 in CsItems2.Get())
+                    string sOsVersion = string.Empty;
+                    ManagementObjectSearcher VersionItems = new ManagementObjectSearcher("root\\CIMV2", "SELECT Version FROM Win32_OperatingSystem");
+                    foreach (ManagementObject VersionItem in VersionItems.Get())
                     {
-                        sSRtring = (string)CsItem2["Version"] == null ? String.Empty : (string)CsItem2["Version"];
+                        sOsVersion = (string)VersionItem["Version"] == null ? String.Empty : (string)VersionItem["Version"];
                         break;
                     }
 
                     string harddiskquery = "SELECT SerialNumber FROM Win32_PhysicalMedia WHERE Tag='\\\\\\\\.\\\\PHYSICALDRIVE" + iHardDriveNumber + "'";
-                    ManagementObjectSearcher CsItems3 = new ManagementObjectSearcher("root\\CIMV2", harddiskquery);
-                    foreach (ManagementObject CsItem3 in CsItems3.Get())
+                    ManagementObjectSearcher MediaItems = new ManagementObjectSearcher("root\\CIMV2", harddiskquery);
+                    foreach (ManagementObject MediaItem in MediaItems.Get())
                     {
-                        sSerialNumber = CsItem3["SerialNumber"].ToString().Trim();
+                        sSerialNumber = MediaItem["SerialNumber"].ToString().Trim();
 
                         // If Vista && ide Drive && ascii coded string
-                        if (!string.IsNullOrEmpty(sSRtring) && sSRtring.Length > 3 &&
-                            sSRtring.Substring(0, 1) == "6" &&
-                            sSRtring.Substring(2, 1) == "0" &&
+                        if (!string.IsNullOrEmpty(sOsVersion) && sOsVersion.Length > 3 &&
+                            sOsVersion.Substring(0, 1) == "6" &&
+                            sOsVersion.Substring(2, 1) == "0" &&
                             sSerialNumber.Length == 40)
                         {
                             sSerialNumber = ByteStringToString(sSerialNumber);
@@ -182,7 +182,7 @@ namespace MelsaVex.Helper.Utility
             }
             catch (Exception ex)
             {
-                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "Utils.GetLocalSystemUUID", "{0}", ex.Message);
+                SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "Utils.GetLocalSystemStrongUUID", "{0}", ex.Message);
                 return SystemStrongUUID;
             }
         }
@@ -251,7 +251,7 @@ namespace MelsaVex.Helper.Utility
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "Utils.GetLocalSystemUUID", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "Utils.GetLocalSystemUUID", "{0}", ex.Message);
                     return Guid.Empty;
                 }
             }
@@ -283,7 +283,7 @@ namespace MelsaVex.Helper.Utility
                 }
                 catch (Exception ex)
                 {
-                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.Error, "Utils.GetLocalComputerName", "{0}", ex.Message);
+                    SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "Utils.GetLocalComputerName", "{0}", ex.Message);
                     return computerName;
                 }
             }
@@ -392,7 +392,7 @@ namespace MelsaVex.Helper.Utility
         public static bool ValidateItdPlatform()
         {
             PlatformDetection pDetect = new PlatformDetection();
-            return (HV_ERROR.HV_ERROR_NONE == pDetect.ValidateItdPlatform()) ? true : false;
+            return HV_ERROR.HV_ERROR_NONE == pDetect.ValidateItdPlatform();
         }
 
 
