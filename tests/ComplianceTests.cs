@@ -82,8 +82,8 @@ namespace SELSANIXHelper.Tests
         [Fact]
         public void PowerStatusEntriesAreFilteredAndMapped()
         {
+            // no summary at all: the status entries still give their messages
             PowerComplianceObject power = new PowerComplianceObject();
-            power.powerComplianceSummary = new[] { Summary(-1, 0, 0, true) };
             power.powerMoniterServiceStatus = new[] { new PowerMoniterServiceStatus { date = Day, ID = 1, started = true } };
             power.m_powerOnStatus = new[]
             {

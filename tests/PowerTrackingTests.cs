@@ -94,6 +94,8 @@ namespace SELSANIXHelper.Tests
             Assert.True(Config(HVBizHourType.NormalBizHours).Equals(Config(HVBizHourType.NormalBizHours)));
             Assert.False(Config(HVBizHourType.NormalBizHours).Equals(Config(HVBizHourType.ExtendedNormalBizHours)));
             Assert.False(Config(HVBizHourType.NormalBizHours).Equals(null));
+            Assert.True(new PowerUsageConfigDataObject().Equals(new PowerUsageConfigDataObject()));
+            Assert.False(new PowerUsageConfigDataObject().Equals(Config(HVBizHourType.NormalBizHours)));
 
             PowerUsageConfigDataObject custom = Config(HVBizHourType.CustomBizHours);
             PowerUsageConfigDataObject other = (PowerUsageConfigDataObject)BaseDataObject.Deserialize(BaseDataObject.Serialize(custom));

@@ -78,6 +78,11 @@ namespace SELSANIXHelper.Tests
             Assert.Equal("2.1", back.GetVersion());
             Assert.Equal("1.0", BaseDataObject.Deserialize(typeof(AmtGeneralInfoDataObject), "<AmtGeneralInfoDataObject />").GetVersion());
             Assert.Null(BaseDataObject.Deserialize("<NoSuchDataObject />"));
+
+            // a field that does not parse fails the whole object instead of giving it half filled
+            Assert.Null(BaseDataObject.Deserialize("<PowerUsageConfigDataObject><bhDef classname=\"MelsaVex.Helper.DataObject.HVBizHourDef\"><isEnabled>maybe</isEnabled></bhDef></PowerUsageConfigDataObject>"));
+            Assert.Null(ComplianceBaseObject.Deserialize("<BackupComplianceObject><bIMSInstalled>maybe</bIMSInstalled></BackupComplianceObject>"));
+            Assert.Null(HVBizHourDef.Deserialize(typeof(HVBizHourDef), "<HVBizHourDef><isEnabled>maybe</isEnabled></HVBizHourDef>"));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -61,6 +62,27 @@ namespace SELSANIXHelper.Tests
         public void SetKey(string id, byte[] key, byte[] iv)
         {
             keys[id] = new[] { key, iv };
+        }
+    }
+
+    /// <summary>A network stream: at most 7 bytes a read, and a reset once failAt bytes are read.</summary>
+    class TrickleStream : MemoryStream
+    {
+        readonly long failAt;
+
+        public TrickleStream(byte[] bytes, long failAt)
+            : base(bytes)
+        {
+            this.failAt = failAt;
+        }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            if (Position >= failAt)
+            {
+                throw new IOException("connection reset");
+            }
+            return base.Read(buffer, offset, Math.Min(count, 7));
         }
     }
 
@@ -143,6 +165,13 @@ namespace SELSANIXHelper.Tests
             Assert.DoesNotContain("Envelope", Encoding.UTF8.GetString(bytes));
             Message read = encoder.ReadMessage(new MemoryStream(bytes), 1 << 16, encoder.ContentType);
             Assert.Equal("secret body", read.GetBody<string>());
+            Assert.Equal("secret body", encoder.ReadMessage(new TrickleStream(bytes, long.MaxValue), 1 << 16, encoder.ContentType).GetBody<string>());
+            Assert.Throws<IOException>(() => encoder.ReadMessage(new TrickleStream(bytes, 32), 1 << 16, encoder.ContentType));
+
+            // a buffered message that a framed transport hands in at an offset
+            byte[] framed = new byte[bytes.Length + 10];
+            Array.Copy(bytes, 0, framed, 10, bytes.Length);
+            Assert.Equal("secret body", encoder.ReadMessage(new ArraySegment<byte>(framed, 10, bytes.Length), BufferManager.CreateBufferManager(1 << 16, 1 << 16), encoder.ContentType).GetBody<string>());
 
             string body = new string('x', 100000);
             written = new MemoryStream();
@@ -170,8 +199,8 @@ namespace SELSANIXHelper.Tests
             encoder.WriteMessage(KeyedMessage(encoder, "cut short"), written);
             byte[] cut = new byte[written.Length - 5];
             Array.Copy(written.ToArray(), cut, cut.Length);
-            Assert.ThrowsAny<Exception>(() => encoder.ReadMessage(new MemoryStream(cut), 1 << 16, encoder.ContentType));
-            Assert.ThrowsAny<Exception>(() => encoder.ReadMessage(new ArraySegment<byte>(cut), BufferManager.CreateBufferManager(1 << 16, 1 << 16), encoder.ContentType));
+            Assert.Throws<CryptographicException>(() => encoder.ReadMessage(new MemoryStream(cut), 1 << 16, encoder.ContentType));
+            Assert.Throws<CryptographicException>(() => encoder.ReadMessage(new ArraySegment<byte>(cut), BufferManager.CreateBufferManager(1 << 16, 1 << 16), encoder.ContentType));
         }
 
         [Fact]

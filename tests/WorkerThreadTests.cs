@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
 using MelsaVex.Helper.BaseThread;
 using Xunit;
@@ -65,6 +66,9 @@ namespace SELSANIXHelper.Tests
             once.Stop(BaseThreadObj.enumStopType.ALWAYS_WAITING);
             Assert.Equal(1, once.Runs);
             Assert.Equal(BaseThreadObj.enumState.Stopped, once.ThreadStateProperty);
+            Stopwatch again = Stopwatch.StartNew();
+            once.Stop(5000);
+            Assert.True(again.ElapsedMilliseconds < 2000);
 
             CountingWorker onWakeup = new CountingWorker();
             onWakeup.Start();

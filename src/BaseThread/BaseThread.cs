@@ -23,7 +23,7 @@ namespace MelsaVex.Helper.BaseThread
         private int m_nRoutineInterval = -1;
         private BaseThreadObj.enumState m_eThreadState;
         private System.Threading.ApartmentState m_eApartmentState = ApartmentState.Unknown;
-        private System.Threading.AutoResetEvent m_evtThreadStopped;
+        private System.Threading.ManualResetEvent m_evtThreadStopped;
         private bool m_bStopped = false;
         private System.Threading.AutoResetEvent m_evtStopThread;
         private System.Threading.EventWaitHandle m_evtSuspendThread;
@@ -34,7 +34,7 @@ namespace MelsaVex.Helper.BaseThread
         {
             m_evtStopThread = new System.Threading.AutoResetEvent(false);
             m_evtSuspendThread = new System.Threading.EventWaitHandle(true, System.Threading.EventResetMode.ManualReset);
-            m_evtThreadStopped = new System.Threading.AutoResetEvent(false);
+            m_evtThreadStopped = new System.Threading.ManualResetEvent(false);
         }//end BaseThreadObj
 
         protected BaseThreadObj(int nRoutineInterval)
@@ -42,7 +42,7 @@ namespace MelsaVex.Helper.BaseThread
             m_nRoutineInterval = (nRoutineInterval < 0 ? (-1) : nRoutineInterval);
             m_evtStopThread = new System.Threading.AutoResetEvent(false);
             m_evtSuspendThread = new System.Threading.EventWaitHandle(true, System.Threading.EventResetMode.ManualReset);
-            m_evtThreadStopped = new System.Threading.AutoResetEvent(false);
+            m_evtThreadStopped = new System.Threading.ManualResetEvent(false);
             m_eApartmentState = System.Threading.Thread.CurrentThread.GetApartmentState();
         }
 
@@ -51,7 +51,7 @@ namespace MelsaVex.Helper.BaseThread
             m_nRoutineInterval = nRoutineInterval;
             m_evtStopThread = new System.Threading.AutoResetEvent(false);
             m_evtSuspendThread = new System.Threading.EventWaitHandle(true, System.Threading.EventResetMode.ManualReset);
-            m_evtThreadStopped = new System.Threading.AutoResetEvent(false);
+            m_evtThreadStopped = new System.Threading.ManualResetEvent(false);
             m_eApartmentState = eApartmentState;
         }//end BaseThreadObj
 

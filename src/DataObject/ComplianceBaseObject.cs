@@ -89,6 +89,7 @@ namespace MelsaVex.Helper.DataObject
             catch (Exception e)
             {
                 logger.Log(SELSANIXLogLevel.LOGERROR, "Deserialize", "{0}", e.Message);
+                obj = null;
             }
             return obj;
         }

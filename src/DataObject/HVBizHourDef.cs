@@ -302,6 +302,7 @@ namespace MelsaVex.Helper.DataObject
             catch (System.Exception e)
             {
                 SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "Deserialize", "{0}", e.Message);
+                obj = null;
             }
             return obj;
         }

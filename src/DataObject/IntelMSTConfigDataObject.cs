@@ -121,6 +121,11 @@ namespace MelsaVex.Helper.DataObject
                 return false;
             }
 
+            if (this.bhDef == null || obj.bhDef == null)
+            {
+                return this.bhDef == obj.bhDef;
+            }
+
             if (this.bhDef.hourType != obj.bhDef.hourType)
             {
                 return false;

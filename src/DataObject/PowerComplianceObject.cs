@@ -34,7 +34,7 @@ namespace MelsaVex.Helper.DataObject
                int i = 0;
 
                // Power usage during business hours & non-business hours
-               for (i = 0; i < powerComplianceSummary.Length; i++)
+               for (i = 0; powerComplianceSummary != null && i < powerComplianceSummary.Length; i++)
                {
                     PowerCompliancePerDay powerComplianceSummaryItem = powerComplianceSummary[i];
                     if (!powerComplianceSummaryItem.IsSatisfied)

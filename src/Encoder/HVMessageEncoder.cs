@@ -49,7 +49,7 @@ namespace MelsaVex.Helper.Encoder
                     byte[] initialVector = null;
 
                     byte[] idBytes = new byte[16];
-                    Array.Copy(buffer.Array, 0, idBytes, 0, 16);
+                    Array.Copy(buffer.Array, buffer.Offset, idBytes, 0, 16);
                     string guidString = ToIdString(idBytes);
 
                     HVMessageEncodingBindingElement.KeyQuerier.GetKey(guidString, ref key, ref initialVector);
@@ -85,7 +85,13 @@ namespace MelsaVex.Helper.Encoder
                     byte[] initialVector = null;
 
                     byte[] idBytes = new byte[16];
-                    stream.Read(idBytes, 0, 16);
+                    int idSize = 0;
+                    while (idSize < 16)
+                    {
+                        int size = stream.Read(idBytes, idSize, 16 - idSize);
+                        if (size == 0) break;
+                        idSize += size;
+                    }
                     string guidString = ToIdString(idBytes);
 
                     MemoryStream st = new MemoryStream();
@@ -102,6 +108,7 @@ namespace MelsaVex.Helper.Encoder
                         catch (Exception err)
                         {
                             SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "HVMessageEncoder", "Read Message Error: {0}", err.Message);
+                            throw;
                         }
 
                         if (size == 0) break;
@@ -248,8 +255,8 @@ namespace MelsaVex.Helper.Encoder
         private ArraySegment<byte> DecryptData(string keyId, ArraySegment<byte> buffer, 
             BufferManager bufferManager, byte[] key, byte[] initialVector)
         {
-            byte[] newbuffer = bufferManager.TakeBuffer(buffer.Count - 16);
-            Array.Copy(buffer.Array, 16, newbuffer, 0, (buffer.Count + buffer.Offset - 16));
+            byte[] newbuffer = bufferManager.TakeBuffer(buffer.Count + buffer.Offset - 16);
+            Array.Copy(buffer.Array, buffer.Offset + 16, newbuffer, buffer.Offset, buffer.Count - 16);
 
             ArraySegment<byte> plaintext =
                 new ArraySegment<byte>(newbuffer, buffer.Offset, buffer.Count - 16);
@@ -259,7 +266,7 @@ namespace MelsaVex.Helper.Encoder
             MemoryStream ms =
                 new MemoryStream(plaintext.Array,
                 plaintext.Offset,
-                (plaintext.Count - plaintext.Offset));
+                plaintext.Count);
 
             MemoryStream memStream = new MemoryStream();
             int allSize = 0;
@@ -277,6 +284,7 @@ namespace MelsaVex.Helper.Encoder
                 catch (Exception err)
                 {
                     SELSANIXLogger.GetLogger().Log(SELSANIXLogLevel.LOGERROR, "HVMessageEncoder", "DecryptData Data Error: {0}", err.Message);
+                    throw;
                 }
 
                  if (size == 0) break;
