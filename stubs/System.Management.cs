@@ -57,7 +57,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private List<ManagementObject> items;
 
@@ -70,9 +70,14 @@ namespace System.Management
         {
             return items.GetEnumerator();
         }
+
+        public void Dispose()
+        {
+            // the stand-in holds no WMI query handle to release
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private static Dictionary<string, IDictionary[]> testInstances = new Dictionary<string, IDictionary[]>(StringComparer.OrdinalIgnoreCase);
         private static Regex wql = new Regex(@"^\s*SELECT\s+.+?\s+FROM\s+(\w+)(?:\s+WHERE\s+(\w+)\s*=\s*'(.*)')?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -127,6 +132,11 @@ namespace System.Management
                 result.Add(new ManagementObject(instance));
             }
             return new ManagementObjectCollection(result);
+        }
+
+        public void Dispose()
+        {
+            // the stand-in holds no WMI query handle to release
         }
 
         private static IDictionary[] GetInstances(string className)

@@ -50,6 +50,10 @@ namespace SELSANIXHelper.Tests
             {
                 Assert.False(IntelPROSetHelper.IsPROSetInstalled());
                 Assert.False(SELSANIXUtility.IsProsetInstalled());
+                Assert.False(IntelPROSetHelper.SetPROSetAutoSyncProfile());
+                Registry.LocalMachine.CreateSubKey(ProsetInfo.AMTSyncKey).Close();
+                Assert.False(IntelPROSetHelper.IsPROSetAutoSyncProfile());
+                Assert.False(SELSANIXUtility.IsProsetAutoSyncProfile());
                 using (RegistryKey sync = Registry.LocalMachine.CreateSubKey(ProsetInfo.AMTSyncKey))
                 {
                     sync.SetValue(ProsetInfo.AmtSync, ProsetInfo.UserBlocked, RegistryValueKind.DWord);

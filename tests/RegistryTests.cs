@@ -70,6 +70,8 @@ namespace SELSANIXHelper.Tests
                 key.SetValue("Int", 42, RegistryValueKind.DWord);
                 key.SetValue("Long", 1L << 40, RegistryValueKind.QWord);
                 key.SetValue("Text", "hello", RegistryValueKind.String);
+                key.SetValue("Bytes", new byte[] { 0, 1, 255 }, RegistryValueKind.Binary);
+                key.SetValue("Lines", new[] { "one", "two" }, RegistryValueKind.MultiString);
                 using (RegistryKey child = key.CreateSubKey(@"Child\Grandchild"))
                 {
                     child.SetValue("Deep", "down", RegistryValueKind.String);
@@ -87,6 +89,8 @@ namespace SELSANIXHelper.Tests
                 Assert.Equal(42, key.GetValue("Int"));
                 Assert.Equal(1L << 40, key.GetValue("Long"));
                 Assert.Equal("hello", key.GetValue("Text"));
+                Assert.Equal(new byte[] { 0, 1, 255 }, key.GetValue("Bytes"));
+                Assert.Equal(new[] { "one", "two" }, key.GetValue("Lines"));
                 Assert.Equal("Child", Assert.Single(key.GetSubKeyNames()), ignoreCase: true);
             }
             Assert.Equal("down", RegistrySettingMethod.GetValue(target, @"Child\Grandchild", "Deep"));

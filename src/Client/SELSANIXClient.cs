@@ -95,6 +95,7 @@ namespace MelsaVex.Helper.Client
                         }
                         catch { }
                     }
+                    key.Close();
                 }
 
                 return ret;
@@ -106,6 +107,10 @@ namespace MelsaVex.Helper.Client
                 if (key != null && value != null)
                 {
                     key.SetValue("State", (value == true) ? 146432 : 146944, RegistryValueKind.DWord);
+                }
+                if (key != null)
+                {
+                    key.Close();
                 }
             }
         }
@@ -128,6 +133,7 @@ namespace MelsaVex.Helper.Client
                         }
                         catch { }
                     }
+                    key.Close();
                 }
 
                 return isChanged;
@@ -144,6 +150,7 @@ namespace MelsaVex.Helper.Client
                 if (key != null)
                 {
                     key.SetValue("SoftwarePublishingSettingsChanged", value.ToString(), RegistryValueKind.String);
+                    key.Close();
                 }
             }
         }

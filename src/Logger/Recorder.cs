@@ -98,10 +98,12 @@ namespace MelsaVex.Helper.Logger
             try
             {
                 string bkFile = string.Format("{0}{1:yyyy}{1:MM}{1:dd}.txt", recordFile, DateTime.Now);
-                StreamWriter r = File.AppendText(bkFile);
-                r.WriteLine(message);
-                r.Flush();
-                r.Close();
+                using (StreamWriter r = File.AppendText(bkFile))
+                {
+                    r.WriteLine(message);
+                    r.Flush();
+                    r.Close();
+                }
             }
             catch (System.Exception)
             {
@@ -153,10 +155,12 @@ namespace MelsaVex.Helper.Logger
         #region
         public override void WriteMessage(string message)
         {
-            System.Diagnostics.EventLog myEvent = new System.Diagnostics.EventLog();
-            myEvent.Source = "MySource";
+            using (System.Diagnostics.EventLog myEvent = new System.Diagnostics.EventLog())
+            {
+                myEvent.Source = "MySource";
 
-            myEvent.WriteEntry(message);
+                myEvent.WriteEntry(message);
+            }
         }
         #endregion //Recorder_Implement
 

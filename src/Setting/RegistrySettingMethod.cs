@@ -95,7 +95,7 @@ namespace MelsaVex.Helper.Setting
                     string[] strValues = null;
                     
 
-                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadSubTree);
                     if (regkey != null)
                     {
                         strValues = regkey.GetValueNames();
@@ -120,7 +120,7 @@ namespace MelsaVex.Helper.Setting
                 {
                     string[] subKeyNames = null;
 
-                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadWriteSubTree);
+                    RegistryKey regkey = Registry.LocalMachine.OpenSubKey(catalog + item, RegistryKeyPermissionCheck.ReadSubTree);
                     if (regkey != null)
                     {
                         subKeyNames = regkey.GetSubKeyNames();
@@ -170,7 +170,7 @@ namespace MelsaVex.Helper.Setting
                             string type_name = obj.GetType().ToString();
                             regkey.Close();
 
-                            Attribute_value.Value = String.IsNullOrEmpty(obj.ToString()) ? String.Empty : obj.ToString();
+                            Attribute_value.Value = GetValueText(obj);
                             Attribute_type.Value = type_name;
                             setting_node.Attributes.Append(Attribute_type);
                             setting_node.Attributes.Append(Attribute_name);
@@ -255,6 +255,12 @@ namespace MelsaVex.Helper.Setting
                         case "System.Int64":
                             regkey.SetValue(name, Int64.Parse(value), RegistryValueKind.QWord);
                             break;
+                        case "System.Byte[]":
+                            regkey.SetValue(name, Convert.FromBase64String(value), RegistryValueKind.Binary);
+                            break;
+                        case "System.String[]":
+                            regkey.SetValue(name, (value.Length == 0) ? new String[0] : value.Split('\n'), RegistryValueKind.MultiString);
+                            break;
                         default:
                             regkey.SetValue(name, value, RegistryValueKind.String);
                             break;
@@ -284,7 +290,7 @@ namespace MelsaVex.Helper.Setting
 
                 if (obj != null)
                 {
-                    Attribute_value.Value = String.IsNullOrEmpty(obj.ToString()) ? String.Empty : obj.ToString();
+                    Attribute_value.Value = GetValueText(obj);
                     Attribute_type.Value = obj.GetType().ToString();
                     setting_node.Attributes.Append(Attribute_type);
                     setting_node.Attributes.Append(Attribute_name);
@@ -303,14 +309,28 @@ namespace MelsaVex.Helper.Setting
                     setting_node.Attributes.Append(Attribute_name);
                     node.AppendChild(setting_node);
 
-                    RegistryKey NewSubKey = SubKey.OpenSubKey(key, true);
+                    RegistryKey NewSubKey = SubKey.OpenSubKey(key);
 
                     if (NewSubKey != null)
                     {
                         GetSubKeys(NewSubKey, setting_node, doc);
+                        NewSubKey.Close();
                     }
                 }
             }//end foreach(subkey)
+        }
+
+        private static String GetValueText(object obj)
+        {
+            if (obj is byte[])
+            {
+                return Convert.ToBase64String((byte[])obj);
+            }
+            if (obj is String[])
+            {
+                return String.Join("\n", (String[])obj);
+            }
+            return String.IsNullOrEmpty(obj.ToString()) ? String.Empty : obj.ToString();
         }
 
         private static String GetLastField(String input)

@@ -19,7 +19,7 @@ namespace MelsaVex.Helper.Utility
                     SELSANIXRegistryKey reg = SELSANIXRegistry.NativeLocalMachine.OpenSubKey(ProsetInfo.AMTSyncKey);
                     if (reg != null)
                     {
-                        iValue = (int)reg.GetValue(ProsetInfo.AmtSync);
+                        iValue = reg.GetValue(ProsetInfo.AmtSync) as int? ?? 0;
                         reg.Close();
                     }
                 }
@@ -120,7 +120,7 @@ namespace MelsaVex.Helper.Utility
 
             iAmtSync = iUserCfg;
 
-            return (true);
+            return (IntelPROSetHelper.iAmtSync == iUserCfg);
         }
 
         public static bool IsPROSetInstalled()

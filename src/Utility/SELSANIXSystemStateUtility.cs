@@ -31,31 +31,32 @@ namespace MelsaVex.Helper.Utility
                     }
                  
                     System.Management.ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_Battery");
-                    ManagementObjectSearcher searcher = new ManagementObjectSearcher(m_CIMV2Scope, query);
-                    ManagementObjectCollection objectCollection = searcher.Get();
-
-                    SystemPowerState powerState = SystemPowerState.AC; // by default, it is on AC. 
-                    foreach (ManagementObject o in objectCollection)
+                    using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(m_CIMV2Scope, query))
+                    using (ManagementObjectCollection objectCollection = searcher.Get())
                     {
-                        ushort battery_status = (ushort)o["BatteryStatus"];
-                        switch (battery_status)
+                        SystemPowerState powerState = SystemPowerState.AC; // by default, it is on AC. 
+                        foreach (ManagementObject o in objectCollection)
                         {
-                            case 1: // Discharging
-                            case 4: // Low
-                            case 5: // Critical
-                                powerState = SystemPowerState.DC;
+                            ushort battery_status = (ushort)o["BatteryStatus"];
+                            switch (battery_status)
+                            {
+                                case 1: // Discharging
+                                case 4: // Low
+                                case 5: // Critical
+                                    powerState = SystemPowerState.DC;
+                                    break;
+                                default:
+                                    break;
+                            }
+
+                            if (powerState == SystemPowerState.DC)
+                            {
                                 break;
-                            default:
-                                break;
+                            }
                         }
 
-                        if (powerState == SystemPowerState.DC)
-                        {
-                            break;
-                        }
+                        return powerState;
                     }
-
-                    return powerState;
                 }
                 catch (Exception ex)
                 {

@@ -403,6 +403,7 @@ namespace MelsaVex.Helper.Utility
             if (prosetInfo != null)
             {
                 prosetInstalled = true;
+                prosetInfo.Close();
             }
             return prosetInstalled;
         }
@@ -413,7 +414,7 @@ namespace MelsaVex.Helper.Utility
             SELSANIXRegistryKey prosetSyncInfo = SELSANIXRegistry.LocalMachine.OpenSubKey(ProsetInfo.AMTSyncKey);
             if (prosetSyncInfo != null)
             {
-                int iUserCfg = (int)prosetSyncInfo.GetValue(ProsetInfo.AmtSync);
+                int iUserCfg = prosetSyncInfo.GetValue(ProsetInfo.AmtSync) as int? ?? 0;
                 if ((iUserCfg & ProsetInfo.UserAccpet) == ProsetInfo.UserAccpet)
                 {
                     autoSync = true;

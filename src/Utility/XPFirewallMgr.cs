@@ -42,10 +42,10 @@ namespace MelsaVex.Helper.Utility
             RemoveRuleInProfile(m_StandardNetProfile, ITDLmsServiceXp, lmsfile);
             RemoveRuleInProfile(m_DomainNetProfile, ITDLmsServiceXp, lmsfile);
             //add new rules
-            AddRuleInProfile(m_StandardNetProfile, ITDLmsServiceXp, lmsfile);
-            AddRuleInProfile(m_DomainNetProfile, ITDLmsServiceXp, lmsfile);
+            bool bStandardAdded = AddRuleInProfile(m_StandardNetProfile, ITDLmsServiceXp, lmsfile);
+            bool bDomainAdded = AddRuleInProfile(m_DomainNetProfile, ITDLmsServiceXp, lmsfile);
 
-            return true;            
+            return bStandardAdded && bDomainAdded;
         }
 
 
